@@ -1,0 +1,11 @@
+public enum GameStatus
+{
+	/// <summary>
+	/// CAMERAPANNING is 0, so an unset GameStatus starts as panning.
+	/// </summary>
+	JALDEZA_GAMESTATUS_CAMERAPANNING,
+	JALDEZA_GAMESTATUS_AIMING,
+	JALDEZA_GAMESTATUS_SHOOT,
+	JALDEZA_GAMESTATUS_BOMBHITDELAY,
+	JALDEZA_GAMESTATUS_LEVELEND
+}
