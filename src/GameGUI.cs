@@ -1222,8 +1222,8 @@ public class GameGUI : MonoBehaviour
 				this.swipeEffectObject = (GameObject)Instantiate(swipeEffect,s,Quaternion.identity);
 			}
 			//Reason for checking for global gamestatus is theres a small window during
-			//shooting which the game status is not GFZ_GAMESTATUS_SHOOT
-			if(this.mainGameScript.GameStatus==GameStatus.GFZ_GAMESTATUS_SHOOT && Input.GetMouseButton(0))
+			//shooting which the game status is not JALDEZA_GAMESTATUS_SHOOT
+			if(this.mainGameScript.GameStatus==GameStatus.JALDEZA_GAMESTATUS_SHOOT && Input.GetMouseButton(0))
 			{
 				this.swipeEffectObject.transform.localPosition = new Vector3(s.x,.001f,s.z);
 			}

@@ -191,23 +191,23 @@ internal class ItemManager : Singleton<ItemManager>
 				switch (rockColour)
 				{
 					case RockDesign.ROCKCOLOUR_NORMAL:
-						wieght = ((int)RockWeight.NORMAL).ToString();
+						wieght = ((int)RockWeight.ROCKWEIGHT_MEDIUM).ToString();
 						cost = 600.ToString();
 						break;
 					case RockDesign.ROCKCOLOUR_OFFROAD:
-						wieght = ((int)RockWeight.NORMAL).ToString();
+						wieght = ((int)RockWeight.ROCKWEIGHT_MEDIUM).ToString();
 						cost = 600.ToString();
 						break;
 					case RockDesign.ROCKCOLOUR_TRON:
-						wieght = ((int)RockWeight.HEAVY).ToString();
+						wieght = ((int)RockWeight.ROCKWEIGHT_LIGHT).ToString();
 						cost = 3000.ToString();
 						break;
 					case RockDesign.ROCKCOLOUR_METAL:
-						wieght = ((int)RockWeight.HEAVIER).ToString();
+						wieght = ((int)RockWeight.ROCKWEIGHT_HEAVY).ToString();
 						cost = 3000.ToString();
 						break;
 					default:
-						wieght = ((int)RockWeight.NORMAL).ToString();
+						wieght = ((int)RockWeight.ROCKWEIGHT_MEDIUM).ToString();
 						cost = 600.ToString();
 						break;
 				}

@@ -889,7 +889,7 @@ public class MainGame : MonoBehaviour
 			}
 		}
 
-		if(gameStatus == GameStatus.JALDEZA_GAMESTATUS_INITIAL)
+		if(gameStatus == GameStatus.JALDEZA_GAMESTATUS_CAMERAPANNING)
 		{
 			if(!gameGUIScript.IsPanning)
 			{

@@ -13,7 +13,7 @@ public class WallScript : MonoBehaviour
 	{
 		if (isMoving)
 		{
-			if (moveDirection == MoveDirection.TopBottom)
+			if (moveDirection == MoveDirection.UpDown)
 			{
 				// Ping-pong loop moves the wall back and forth by distance at a constant speed
 				// along y; this only happens when isMoving is set.
