@@ -102,9 +102,9 @@ static class GameScene
 		GameObject effect = Prefab("effect");
 		effect.AddComponent<ParticleSystem>();
 
-		mainGame.rockLightPrefab = Rock("rock_tron", 9, popupText);
-		mainGame.rockNormalPrefab = Rock("rock", 28, popupText);
-		mainGame.rockHeavyPrefab = Rock("rock_metal", 196, popupText);
+		mainGame.rockLightPrefab = Rock("rock_tron", 12, popupText);
+		mainGame.rockNormalPrefab = Rock("rock", 36, popupText);
+		mainGame.rockHeavyPrefab = Rock("rock_metal", 252, popupText);
 
 		mainGame.bombPrefab = Prefab("bomb", "Obstacle");
 		Collider(mainGame.bombPrefab, 2, true);

@@ -1,0 +1,123 @@
+using System.IO;
+using System.Xml;
+using UnityEngine;
+using Xunit;
+
+public class SaveFileTests
+{
+	static string FreshData()
+	{
+		Engine.Reset();
+		return Application.persistentDataPath = Play.NewDataPath();
+	}
+
+	[Fact]
+	public void LevelProgressIsMadeOnAFirstRunSavedAndReadBack()
+	{
+		string data = FreshData();
+		LevelInfo[] first = LevelManager.GetLevelInfos();
+		XmlDocument file = new XmlDocument();
+		file.Load(data + "/Levels.xml");
+		foreach (XmlNode stage in file.SelectNodes("//GFZ/Stage"))
+		{
+			Assert.Equal(30, stage.SelectNodes("Level").Count);
+			Assert.Single(stage.SelectNodes("Level[@isLocked='False']"));
+			Assert.Equal("False", stage.SelectNodes("Level")[0].Attributes["isLocked"].Value);
+		}
+		Assert.Equal(1, first[0].Level);
+
+		LevelManager.CurrentLevel = 4;
+		LevelManager levels = new GameObject("Scripts").AddComponent<LevelManager>();
+		levels.Load();
+		levels.SetHighScore(7500);
+		levels.SetStars(3);
+		levels.UnlockNext();
+		levels.Save();
+		LevelInfo[] saved = LevelManager.GetLevelInfos();
+		Assert.Equal(7500, saved[4].Highscore);
+		Assert.Equal(3, saved[4].Stars);
+		Assert.False(saved[5].IsLocked);
+		Assert.True(saved[6].IsLocked);
+
+		levels.PreviousLevel();
+		Assert.Equal(3, LevelManager.CurrentLevel);
+		LevelManager.CurrentLevel = 0;
+		levels.PreviousLevel();
+		Assert.Equal(29, LevelManager.CurrentLevel);
+		Assert.True(levels.IsFinished());
+		levels.NextLevel();
+		Assert.Equal(0, LevelManager.CurrentLevel);
+	}
+
+	[Fact]
+	public void ItemsStartWithTheFirstStoneAndBroomAndABuyTakesGoldOnce()
+	{
+		FreshData();
+		ItemManager items = Singleton<ItemManager>.Instance;
+		Assert.Equal(0, items.Gold);
+		Assert.True(items.GetRockInfo(RockDesign.ROCKCOLOUR_NORMAL).IsUnlocked);
+		Assert.False(items.GetRockInfo(RockDesign.ROCKCOLOUR_TRON).IsUnlocked);
+		Assert.True(items.GetBroomItemInfo(BroomType.BROOMTYPE_X1).IsUnlocked);
+		Assert.False(items.GetBroomItemInfo(BroomType.BROOMTYPE_X2).IsUnlocked);
+		Assert.Equal(RockWeight.ROCKWEIGHT_LIGHT, items.GetRockInfo(RockDesign.ROCKCOLOUR_TRON).RockWieght);
+		Assert.Equal(RockWeight.ROCKWEIGHT_HEAVY, items.GetRockInfo(RockDesign.ROCKCOLOUR_METAL).RockWieght);
+		Assert.Equal(RockWeight.ROCKWEIGHT_MEDIUM, items.GetRockInfo(RockDesign.ROCKCOLOUR_OFFROAD).RockWieght);
+
+		items.AddGold(5000);
+		Assert.True(items.BuyRockColour(RockDesign.ROCKCOLOUR_TRON));
+		Assert.False(items.BuyRockColour(RockDesign.ROCKCOLOUR_TRON));
+		Assert.True(items.BuyBrush(BroomType.BROOMTYPE_X2));
+		Assert.False(items.BuyBrush(BroomType.BROOMTYPE_X1));
+		Assert.Equal(0, items.Gold);
+
+		Engine.Reset();
+		items = Singleton<ItemManager>.Instance;
+		Assert.Equal(0, items.Gold);
+		Assert.True(items.GetRockInfo(RockDesign.ROCKCOLOUR_TRON).IsUnlocked);
+		Assert.True(items.GetBroomItemInfo(BroomType.BROOMTYPE_X2).IsUnlocked);
+
+		bool restored = false;
+		items.SyncPurchases(productId => restored = true);
+		items.RestorePurchases();
+		Assert.False(restored);
+	}
+
+	[Fact]
+	public void ABrokenItemFileIsRebuilt()
+	{
+		string data = FreshData();
+		File.WriteAllText(data + "/User.xml", "<GFZ><Gold amount=\"lots\"/></GFZ>");
+		ItemManager items = Singleton<ItemManager>.Instance;
+		Assert.Equal(0, items.Gold);
+		Assert.True(items.GetRockInfo(RockDesign.ROCKCOLOUR_NORMAL).IsUnlocked);
+		items.AddGold(10);
+		Assert.Contains("amount=\"10\"", File.ReadAllText(data + "/User.xml"));
+	}
+
+	[Fact]
+	public void SettingsAreSavedAndReadBack()
+	{
+		string data = FreshData();
+		SettingsManager settings = Singleton<SettingsManager>.Instance;
+		Assert.True(settings.IsMusicOn);
+		Assert.True(settings.IsSFXOn);
+		Assert.False(settings.IsTutorial1Finished);
+		settings.IsMusicOn = false;
+		settings.IsTutorial3Finished = true;
+		settings.IsTutorial6Finished = true;
+		settings.Save();
+
+		Engine.Reset();
+		settings = Singleton<SettingsManager>.Instance;
+		Assert.False(settings.IsMusicOn);
+		Assert.True(settings.IsSFXOn);
+		Assert.True(settings.IsTutorial3Finished);
+		Assert.True(settings.IsTutorial6Finished);
+		Assert.False(settings.IsTutorial2Finished);
+
+		File.WriteAllText(data + "/Settings.xml", "<GFZ><Settings music=\"maybe\"/></GFZ>");
+		Engine.Reset();
+		Assert.True(Singleton<SettingsManager>.Instance.IsMusicOn);
+		Assert.False(Singleton<SettingsManager>.Instance.IsTutorial3Finished);
+	}
+}
