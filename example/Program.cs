@@ -136,17 +136,31 @@ static class Host
 		return showing.Count > 0 ? string.Join(",", showing) : "none";
 	}
 
+	/// <summary>An object's place and what it shows: material, text, particles.</summary>
+	internal static string Show(string name)
+	{
+		GameObject o = Named(name);
+		if (o == null) return "no active " + name;
+		return name + " at " + o.transform.position
+			+ (o.renderer != null ? " | material " + o.renderer.material.name + ", alpha " + o.renderer.material.color.a.ToString("0.00") : "")
+			+ (o.GetComponent<TextMesh>() != null ? " | text " + o.GetComponent<TextMesh>().text : "")
+			+ (o.particleSystem != null ? " | particles emitted " + o.particleSystem.particleCount : "");
+	}
+
+	static string Text(string name) { return GameObject.Find(name).GetComponent<TextMesh>().text; }
+
 	internal static string State()
 	{
 		MainGame game = Game;
 		if (game == null) return "scene " + Application.loadedLevelName;
 		LevelInfo saved = LevelManager.GetLevelInfos()[LevelManager.CurrentLevel];
 		GameObject stone = game.CurrentRock;
-		string time = Singleton<MultiplayerManager>.Instance.IsInMultiplayerGame ? " | time " + GameObject.Find("TimeText").GetComponent<TextMesh>().text : "";
+		string time = Singleton<MultiplayerManager>.Instance.IsInMultiplayerGame ? " | time " + Text("TimeText") : "";
 		return "level " + (LevelManager.CurrentLevel + 1) + " | " + game.GameStatus.ToString().Replace("JALDEZA_GAMESTATUS_", "")
 			+ " | score " + game.Score + " | shots left " + game.ShotsRemaining + " | gold " + Singleton<ItemManager>.Instance.Gold
 			+ " (" + game.GoldCollected + " coins this level) | screen " + Screen() + time
 			+ (stone != null ? " | stone at " + stone.transform.position + " speed " + stone.rigidbody.velocity.magnitude.ToString("0.00") : "")
+			+ (GameObject.Find("LevelCompleteScreen") != null ? " | tally: score " + Text("levelcomplete_score_text") + ", gold " + Text("levelcomplete_gold_text") + ", high score " + Text("levelcomplete_highscore_text") : "")
 			+ " | saved: high score " + saved.Highscore + ", stars " + saved.Stars + (saved.IsLocked ? ", locked" : "");
 	}
 }
@@ -163,7 +177,7 @@ static class Program
 			string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0 || words[0].StartsWith("#")) continue;
 			Console.WriteLine("> " + line.Trim());
-			if (!Command(words)) Console.WriteLine("? run N | down X Y | move X Y | up X Y | click NAME | touch NAME [STONE] | leave NAME | tournament | opponent playing|left|bot|finished | state | quit");
+			if (!Command(words)) Console.WriteLine("? run N | down X Y | move X Y | up X Y | click NAME | touch NAME [STONE] | leave NAME | show NAME | tournament | opponent playing|left|bot|finished | state | quit");
 		}
 	}
 
@@ -198,6 +212,10 @@ static class Program
 				return true;
 			case "opponent":
 				return w.Length > 1 && Host.Opponent(w[1]);
+			case "show":
+				if (w.Length < 2) return false;
+				Console.WriteLine(Host.Show(string.Join(" ", w, 1, w.Length - 1)));
+				return true;
 			case "state":
 				Console.WriteLine(Host.State());
 				return true;

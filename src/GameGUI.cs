@@ -134,6 +134,7 @@ public class GameGUI : MonoBehaviour
 		this.adManager = Singleton<AdManager>.Instance;
 		
 		audioSource = GetComponent<AudioSource>();	
+		audioSource.mute = !this.settingsManager.IsSFXOn;
 		this.mainGameScript = GameObject.Find("Scripts").GetComponent<MainGame>();
 		this.mainGameCamera = GameObject.Find("Main Game Camera");
 
@@ -492,6 +493,7 @@ public class GameGUI : MonoBehaviour
 	private void ToggleSFX(System.Object sender, ButtonPressEventArgs args)
 	{
 		this.settingsManager.IsSFXOn = !this.settingsManager.IsSFXOn;
+		audioSource.mute = !this.settingsManager.IsSFXOn;
 		
 		if(this.settingsManager.IsSFXOn)
 		{
@@ -905,11 +907,11 @@ public class GameGUI : MonoBehaviour
 				this.broomTypeGUI.GetComponent<TextMesh>().text = "x2";
 			break;
 			case BroomType.BROOMTYPE_X4:
-				// The text shown for each broom type follows this table, not the enum name.
-				this.broomTypeGUI.GetComponent<TextMesh>().text = "x3";
+				// The text shows the sweep multiplier that MainGame.CustomPhysics uses.
+				this.broomTypeGUI.GetComponent<TextMesh>().text = "x4";
 			break;
 			case BroomType.BROOMTYPE_X6:
-				this.broomTypeGUI.GetComponent<TextMesh>().text = "x4";
+				this.broomTypeGUI.GetComponent<TextMesh>().text = "x6";
 			break;
 			default:
 			break;

@@ -20,6 +20,7 @@ static class Play
 	internal static MainGame Boot(bool tutorials = false)
 	{
 		Host.Boot(NewDataPath());
+		Host.Run(1);
 		if (!tutorials)
 		{
 			SettingsManager settings = Singleton<SettingsManager>.Instance;
@@ -52,10 +53,14 @@ static class Play
 		Host.Mouse(400, y, false);
 	}
 
-	/// <summary>Waits until a screen shows and its buttons are enabled, then clicks one.</summary>
+	/// <summary>
+	/// Waits until a screen shows and its buttons are enabled, clicks one, and gives the screen that
+	/// it opens time to start its zoom, as a player's next tap would.
+	/// </summary>
 	internal static void Click(string button)
 	{
 		bool clicked = false;
 		Until(() => clicked || (clicked = Host.Click(button)), 200);
+		Host.Run(10);
 	}
 }

@@ -83,6 +83,25 @@ public class SaveFileTests
 	}
 
 	[Fact]
+	public void TheChosenStoneAndBroomAreInPlay()
+	{
+		Play.Boot();
+		Singleton<ItemManager>.Instance.CurrentRockDesign = RockDesign.ROCKCOLOUR_METAL;
+		Singleton<ItemManager>.Instance.CurrentBroomType = BroomType.BROOMTYPE_X6;
+		Application.LoadLevel("Game");
+		Host.Run(2);
+		GameObject stone = Host.Game.CurrentRock;
+		Assert.Equal("rock_metal(Clone)", stone.name);
+		Assert.Equal(RockWeight.ROCKWEIGHT_HEAVY, stone.GetComponent<RockScript>().Wieght);
+		Assert.Equal("rock_greyish_blue", stone.transform.FindChild("RockBottom").renderer.material.name);
+		Assert.Equal("rock_top_red", stone.transform.FindChild("RockTop").renderer.material.name);
+		Assert.Equal("x6", GameObject.Find("broom_type").GetComponent<TextMesh>().text);
+		Singleton<ItemManager>.Instance.CurrentBroomType = BroomType.BROOMTYPE_X4;
+		GameObject.Find("Scripts").GetComponent<GameGUI>().SetBroomType();
+		Assert.Equal("x4", GameObject.Find("broom_type").GetComponent<TextMesh>().text);
+	}
+
+	[Fact]
 	public void ABrokenItemFileIsRebuilt()
 	{
 		string data = FreshData();
