@@ -29,12 +29,13 @@ static class Host
 		Engine.SceneBuilder = GameScene.Build;
 		LevelManager.CurrentLevel = 0;
 		Engine.LoadScene("Game");
-		// What the missing tournament menu does when Nextpeer picks the level.
+		// What the missing tournament menu does when Nextpeer picks the level: the game scene
+		// loads in its place at once.
 		Singleton<MultiplayerManager>.Instance.TournamentStartCallback += level =>
 		{
 			LevelManager.CurrentLevel = (int)level;
 			Singleton<MultiplayerManager>.Instance.Restart();
-			Application.LoadLevel("Game");
+			Engine.LoadScene("Game");
 		};
 	}
 

@@ -875,10 +875,8 @@ public class MainGame : MonoBehaviour
 			if(multiplayerTime <= 0)
 			{
 				multiplayerTime = 0;
-				// When the timer hits 0 the status is set first, so LevelFinished returns early
-				// and only the status change takes effect. Each later frame at 0 does the same
-				// again.
-				gameStatus = GameStatus.JALDEZA_GAMESTATUS_LEVELEND;
+				// When the timer hits 0 the level ends unholed. LevelFinished sets LEVELEND
+				// itself, so each later frame at 0 returns from it at once.
 				LevelFinished(false);
 			}
 			gameGUIScript.TimeText.GetComponent<TextMesh>().text = multiplayerTime.ToString("0");

@@ -30,6 +30,14 @@ static class Play
 		return Host.Game;
 	}
 
+	/// <summary>What the game logs from now on.</summary>
+	internal static System.Collections.Generic.List<string> Log()
+	{
+		System.Collections.Generic.List<string> lines = new System.Collections.Generic.List<string>();
+		UnityEngine.Debug.Logger = lines.Add;
+		return lines;
+	}
+
 	internal static void Until(Func<bool> condition, int maxFrames = 3000)
 	{
 		for (int i = 0; i < maxFrames && !condition(); i++) Host.Run(1);
