@@ -341,7 +341,7 @@ public class SlidingMenuGrid : MonoBehaviour
     Vector2 GetPositionOfCurrentPage()
     {
         // Page 2 with pagePadding.x 10 gives x = -20.
-        return new Vector2((-iCurrentPage * pagePadding.x), menuOrigin.y);
+        return GetPositionOfCurrentPageWithOffset(0);
     }
 
     Vector2 GetPositionOfCurrentPageWithOffset(float offset)

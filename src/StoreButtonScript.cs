@@ -21,7 +21,10 @@ public class StoreButtonScript : ButtonScript
     {
         if (buttonEnabled)
         {
-	
+            if (isSelected)
+            {
+                DoAction();
+            }
         }
     }
 	

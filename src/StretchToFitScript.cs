@@ -7,6 +7,10 @@ public class StretchToFitScript : MonoBehaviour
         SpriteRenderer spriteRenderer = gameObject.GetComponent<SpriteRenderer>();
         if (spriteRenderer != null)
         {
+            // Scales the sprite to cover the whole screen, whatever its aspect ratio.
+            Vector3 spriteSize = spriteRenderer.sprite.bounds.size;
+            transform.localScale = new Vector3(Singleton<ResolutionManager>.Instance.Width / spriteSize.x,
+                                               2f * Singleton<ResolutionManager>.Instance.Top / spriteSize.y, 1f);
         }
     }
 	
