@@ -97,9 +97,9 @@ static class Host
 		if (solid == null) return false;
 		Vector3 point = (target.transform.position + stone.transform.position) * 0.5f;
 		target.SendMessage("OnCollisionEnter", new Collision { gameObject = stone,
-			contacts = new[] { new ContactPoint { point = point, thisCollider = solid, otherCollider = stoneCollider } } });
+			contacts = new[] { new ContactPoint { point = point, otherCollider = stoneCollider } } });
 		stone.SendMessage("OnCollisionEnter", new Collision { gameObject = target,
-			contacts = new[] { new ContactPoint { point = point, thisCollider = stoneCollider, otherCollider = solid } } });
+			contacts = new[] { new ContactPoint { point = point, otherCollider = solid } } });
 		return true;
 	}
 

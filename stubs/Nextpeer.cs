@@ -34,7 +34,6 @@ public struct NPTournamentStartDataContainer
 
 public struct NPTournamentEndDataContainer
 {
-	public uint PlayerTotalScore;
 }
 
 public static class Nextpeer
@@ -70,7 +69,7 @@ public static class Nextpeer
 		if (!inTournament) return;
 		inTournament = false;
 		Debug.Log("Nextpeer: tournament over, score " + score);
-		if (DidReceiveTournamentResults != null) DidReceiveTournamentResults(new NPTournamentEndDataContainer { PlayerTotalScore = score });
+		if (DidReceiveTournamentResults != null) DidReceiveTournamentResults(new NPTournamentEndDataContainer());
 		if (DidTournamentEnd != null) DidTournamentEnd();
 	}
 }

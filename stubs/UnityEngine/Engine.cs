@@ -56,7 +56,6 @@ namespace UnityEngine
 		{
 			Time.unscaledDeltaTime = deltaTime;
 			Time.deltaTime = deltaTime * Time.timeScale;
-			Time.time += Time.deltaTime;
 
 			foreach (MonoBehaviour b in Running(false))
 			{
@@ -201,7 +200,7 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		public static float deltaTime, unscaledDeltaTime, time;
+		public static float deltaTime, unscaledDeltaTime;
 		public static float timeScale = 1;
 	}
 

@@ -200,10 +200,7 @@ namespace UnityEngine
 		public ParticleSystem particleSystem { get { return gameObject.particleSystem; } }
 		public Collider2D collider2D { get { return gameObject.GetComponent<Collider2D>(); } }
 		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
-		public T[] GetComponents<T>() where T : Component { return gameObject.GetComponents<T>(); }
-		public T GetComponentInChildren<T>() where T : Component { return gameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return gameObject.GetComponentsInChildren<T>(); }
-		public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
 
 		internal virtual Component Copy()
 		{
