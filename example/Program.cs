@@ -70,7 +70,7 @@ static class Host
 	static GameObject Named(string name)
 	{
 		GameObject stone = Game != null ? Game.CurrentRock : null, found = null;
-		foreach (string tag in new[] { "Rock", "Gold", "Obstacle", "Box", "BoxTri", "Untagged" })
+		foreach (string tag in new[] { "Rock", "Gold", "Obstacle", "Box", "BoxTri", "MainCamera", "Untagged" })
 			foreach (GameObject o in GameObject.FindGameObjectsWithTag(tag))
 				if (o.name == name && (found == null || found == stone)) found = o;
 		return found;
@@ -142,7 +142,7 @@ static class Host
 	{
 		GameObject o = Named(name);
 		if (o == null) return "no active " + name;
-		return name + " at " + o.transform.position
+		return name + " at " + o.transform.position + " turned " + o.transform.localRotation
 			+ (o.renderer != null ? " | material " + o.renderer.material.name + ", alpha " + o.renderer.material.color.a.ToString("0.00") : "")
 			+ (o.GetComponent<TextMesh>() != null ? " | text " + o.GetComponent<TextMesh>().text : "")
 			+ (o.particleSystem != null ? " | particles emitted " + o.particleSystem.particleCount : "");
