@@ -189,9 +189,10 @@ static class GameScene
 	static void Button(string path)
 	{
 		GameObject button = Make(path);
-		button.AddComponent<ButtonScript>().buttonDefaultSprite = Sprite(100, 40);
-		button.GetComponent<ButtonScript>().buttonToggledSprite = Sprite(100, 40);
-		button.AddComponent<SpriteRenderer>().sprite = button.GetComponent<ButtonScript>().buttonDefaultSprite;
+		ButtonScript script = button.AddComponent<ButtonScript>();
+		script.buttonDefaultSprite = Sprite(100, 40);
+		script.buttonToggledSprite = Sprite(100, 40);
+		button.AddComponent<SpriteRenderer>().sprite = script.buttonDefaultSprite;
 		button.AddComponent<BoxCollider2D>();
 	}
 

@@ -60,7 +60,8 @@ static class Host
 	internal static bool Click(string name)
 	{
 		GameObject button = GameObject.Find(name);
-		if (button == null || button.GetComponent<BoxCollider2D>() == null || !button.GetComponent<BoxCollider2D>().enabled) return false;
+		BoxCollider2D collider = button != null ? button.GetComponent<BoxCollider2D>() : null;
+		if (collider == null || !collider.enabled) return false;
 		button.SendMessage("OnMouseDown", null);
 		button.SendMessage("OnMouseUp", null);
 		return true;

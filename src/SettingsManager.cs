@@ -36,8 +36,9 @@ internal class SettingsManager : Singleton<SettingsManager>
 				tutorials[i] = bool.Parse(settingsNode.Attributes["tutorial" + (i + 1)].Value);
 			}
 			bool music = bool.Parse(settingsNode.Attributes["music"].Value);
-			isSFXOn = bool.Parse(settingsNode.Attributes["sfx"].Value);
+			bool sfx = bool.Parse(settingsNode.Attributes["sfx"].Value);
 			isMusicOn = music;
+			isSFXOn = sfx;
 			isTutorialFinished = tutorials;
 		}
 		catch (Exception)

@@ -43,7 +43,8 @@ namespace UnityEngine
 			building = true;
 			try { if (SceneBuilder != null) SceneBuilder(name); }
 			finally { building = false; }
-			foreach (GameObject o in objects.ToArray()) Activate(o);
+			foreach (GameObject o in objects.ToArray())
+				if (o.transform.parentT == null) Activate(o);
 		}
 
 		public static void SetMouse(float x, float y, bool held)

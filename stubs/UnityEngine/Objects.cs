@@ -34,7 +34,7 @@ namespace UnityEngine
 			clone.name = original.name + "(Clone)";
 			clone.transform.localPosition = position;
 			clone.transform.localRotation = rotation;
-			clone.SetActive(true);
+			clone.activeSelf_ = true;
 			Engine.Activate(clone);
 			return clone;
 		}
