@@ -895,7 +895,7 @@ public class MainGame : MonoBehaviour
 
 				if (!Singleton<SettingsManager>.Instance.IsTutorial1Finished) 
 				{
-					gameGUIScript.ShowTutorialScreen (1, null);
+					gameGUIScript.ShowTutorialScreen (1, Tutorial2Popup);
 					Singleton<SettingsManager>.Instance.IsTutorial1Finished = true;
 					Singleton<SettingsManager>.Instance.Save ();
 				}

@@ -352,7 +352,7 @@ public class SlidingMenuGrid : MonoBehaviour
         }
         else
         {
-            return new Vector2(menuOrigin.x, (iCurrentPage * pagePadding.y) + offset);
+            return new Vector2(menuOrigin.x, (-iCurrentPage * pagePadding.y) + offset);
         }
     }
 

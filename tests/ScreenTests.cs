@@ -64,6 +64,8 @@ public class ScreenTests
 		Play.SkipPan();
 		Play.Until(() => Host.Screen() == "Tutorial1" && Time.timeScale == 0);
 		Play.Click("tutorial_resume_button");
+		Play.Until(() => Host.Screen() == "Tutorial2" && Time.timeScale == 0);
+		Play.Click("tutorial_resume_button");
 		Play.Until(() => Host.Screen() == "none");
 		Assert.Equal(1, Time.timeScale);
 		Play.Shoot();
@@ -71,7 +73,7 @@ public class ScreenTests
 		Play.Click("tutorial_resume_button");
 		Host.Touch("gold(Clone)");
 		Play.Until(() => Host.Screen() == "Tutorial3");
-		Assert.Contains("tutorial1=\"True\" tutorial2=\"False\" tutorial3=\"True\"", File.ReadAllText(Application.persistentDataPath + "/Settings.xml"));
+		Assert.Contains("tutorial1=\"True\" tutorial2=\"True\" tutorial3=\"True\"", File.ReadAllText(Application.persistentDataPath + "/Settings.xml"));
 
 		Play.Click("tutorial_resume_button");
 		Play.Click("pause_button");

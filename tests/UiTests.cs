@@ -156,7 +156,8 @@ public class UiTests
 		grid.Initialize(items, false, 2, 2, Vector2.zero, new Vector2(2, 2), new Vector2(0, 10), 0);
 		grid.CurrentPage = 2;
 		Mouse(0, 0, false, 20);
-		Assert.Equal(new Vector3(0, 20, 0), grid.transform.localPosition);
+		Assert.Equal(new Vector3(0, -20, 0), grid.transform.localPosition);
+		Assert.InRange(items[8].transform.position.y, -5f, 5f);
 	}
 
 	[Fact]
