@@ -580,6 +580,10 @@ public class GameGUI : MonoBehaviour
 	{
 		if(target != null){
 			this.SetScreenButtonsEnabled(target,true);
+			if(target == this.pauseScreen && mm.IsInMultiplayerGame)
+			{
+				this.pauseScreen.transform.FindChild("pause_restart_button").GetComponent<BoxCollider2D>().enabled = false;
+			}
 		}
 	}
 	
@@ -647,9 +651,8 @@ public class GameGUI : MonoBehaviour
 		if(mm.IsInMultiplayerGame)
 		{
 			// In multiplayer the restart collider is turned off and the game is not paused. The
-			// screen's other colliders come back on at the end of the zoom, but
-			// SetScreenButtonsEnabled turns this one on again too, so restart stays off only until
-			// then.
+			// screen's other colliders come back on at the end of the zoom; ZoomInFinished keeps
+			// this one off.
 			this.pauseScreen.transform.FindChild("pause_restart_button").GetComponent<BoxCollider2D>().enabled = false;
 			this.SetScreenButtonsEnabled(this.pauseScreen,false);
 			StartCoroutine(ZoomInScreen(pauseScreen,false));
@@ -1113,7 +1116,7 @@ public class GameGUI : MonoBehaviour
 				// overshoot is clamped below and the looping star sound is stopped once the target
 				// is reached.
 				this.currentGUIScore += 54;
-				if(this.currentGUIScore > this.mainGameScript.Score)
+				if(this.currentGUIScore >= this.mainGameScript.Score)
 				{
 					this.currentGUIScore = this.mainGameScript.Score;
 					if(currentStartSoundEffect != null)

@@ -265,10 +265,10 @@ class LevelManager : MonoBehaviour
 
 	/// <summary>
 	/// When the file is missing, creates Levels.xml with 3 stages of 30 levels, where only the
-	/// first level of each stage starts unlocked. On any error the file is deleted and creation is
-	/// tried again.
+	/// first level of each stage starts unlocked. A file that cannot be read is made anew. On an
+	/// error the file is deleted and creation is tried once more; a second error is passed on.
 	/// </summary>
-	private static void CheckIfSaveFileExists()
+	private static void CheckIfSaveFileExists(bool isRetry = false)
 	{
 		try
 		{
@@ -312,13 +312,21 @@ class LevelManager : MonoBehaviour
 
 				saveData.Save(Application.persistentDataPath + "/Levels.xml");
 			}
+			else
+			{
+				new XmlDocument().Load(Application.persistentDataPath + "/Levels.xml");
+			}
 		}
 		catch (Exception)
 		{
+			if (isRetry)
+			{
+				throw;
+			}
 			print ("An error occured. Need to reload level file");
 			File.Delete(Application.persistentDataPath + "/Levels.xml");
 
-			CheckIfSaveFileExists();
+			CheckIfSaveFileExists(true);
 		}
 	}
 

@@ -63,8 +63,13 @@ public class MainCameraScript : MonoBehaviour
 	
 	public void DoShake()
 	{
-		// Position is recaptured on each shake, but rotation keeps the value from Start.
+		// Position is recaptured on each shake. Rotation is recaptured when no shake is running,
+		// as a running one has jittered it.
 		originalPos = gameObject.transform.localPosition;
+		if (!isShaking)
+		{
+			originalRot = gameObject.transform.localRotation;
+		}
 		
 		shakeIntensity = 0.05f;
 		shakeDecay = 0.03f;

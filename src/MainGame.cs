@@ -1051,7 +1051,6 @@ public class MainGame : MonoBehaviour
 				{
 					if(multiplayerManager.IsInMultiplayerGame)
 					{
-						multiplayerManager.LevelFinished(score);
 						LevelFinished(false);
 					}
 					else
@@ -1066,9 +1065,8 @@ public class MainGame : MonoBehaviour
 			if (currentRock != null &&
 			    gameStatus == GameStatus.JALDEZA_GAMESTATUS_SHOOT) 
 			{
-				// The timer starts the first frame the rock is still, but it is never reset if the
-				// rock moves again. Because of that, the 1-second limit counts total stopped time
-				// within the shot.
+				// The timer starts the first frame the rock is still and starts over if the rock
+				// moves again, so the 1-second limit counts one unbroken stop.
 				if (currentRock.GetComponent<Rigidbody>().velocity.magnitude < 0.001f) 
 				{
 					if (!rockStoppedTimerActive) 
@@ -1081,6 +1079,10 @@ public class MainGame : MonoBehaviour
 						rockStoppedTimer += Time.deltaTime;
 					}
 				} 
+				else
+				{
+					rockStoppedTimerActive = false;
+				}
 			} // rock stopped timer
 
 			// game checks for level finished / ended here
@@ -1092,8 +1094,8 @@ public class MainGame : MonoBehaviour
 					rockStoppedTimerActive = false;
 					rockStoppedTimer = 0.0f;
 
-					// Level finished
-					if(currentRock != null && isGameOver)
+					// Level finished: the rock went over the far end or was lost to a wall
+					if(currentRock == null || isGameOver)
 					{
 						LevelFinished(false);
 					}
@@ -1105,14 +1107,13 @@ public class MainGame : MonoBehaviour
 					// Level failed
 					else
 					{
-						gameStatus = GameStatus.JALDEZA_GAMESTATUS_LEVELEND;
 						if(multiplayerManager.IsInMultiplayerGame)
 						{						
-							multiplayerManager.LevelFinished(score);
 							LevelFinished(false);
 						}
 						else
 						{
+							gameStatus = GameStatus.JALDEZA_GAMESTATUS_LEVELEND;
 							gameGUIScript.ShowLevelFailedScreen();
 						}
 					}

@@ -122,7 +122,7 @@ public class SlidingMenuGrid : MonoBehaviour
 
         // A partly filled last page still counts, an exact fit adds none, and an empty array
         // leaves zero pages.
-        if (col > 0)
+        if (col > 0 || row > 0)
         {
             iPageCount++;
         }
@@ -155,7 +155,7 @@ public class SlidingMenuGrid : MonoBehaviour
             }
         }
 
-        if (row > 0)
+        if (row > 0 || col > 0)
         {
             iPageCount++;
         }
@@ -237,7 +237,7 @@ public class SlidingMenuGrid : MonoBehaviour
             touchStop = currentMousePosition;
             state = MenuState.MenuState_TrackingTouch;
         }
-        else if (currentMousePressed == false && lastMousePressed == true)
+        else if (state == MenuState.MenuState_TrackingTouch && currentMousePressed == false && lastMousePressed == true)
         {
             if (isMoving == true)
             {

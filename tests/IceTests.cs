@@ -58,6 +58,8 @@ public class IceTests
 		Host.Run(13);
 		Assert.Equal("bomb", GameObject.Find("bomb(Clone)").renderer.material.name);
 
+		// The camera turned after it started: the shake settles back on that turn.
+		Camera.main.transform.localRotation = Quaternion.Euler(20, 0, 0);
 		Quaternion rest = Camera.main.transform.localRotation;
 		Host.Touch("bomb(Clone)");
 		Host.Run(2);
@@ -66,6 +68,8 @@ public class IceTests
 		Assert.NotEqual(rest.w, Camera.main.transform.localRotation.w);
 		Assert.Equal(GameStatus.JALDEZA_GAMESTATUS_BOMBHITDELAY, game.GameStatus);
 		Host.Run(100);
+		Assert.Equal(rest.x, Camera.main.transform.localRotation.x, 4);
+		Assert.Equal(rest.w, Camera.main.transform.localRotation.w, 4);
 		Assert.Equal("none", Host.Screen());
 		Host.Run(30);
 		Assert.Equal("HitBombScreen", Host.Screen());

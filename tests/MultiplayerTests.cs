@@ -23,9 +23,14 @@ public class MultiplayerTests
 		Assert.Equal("60", GameObject.Find("TimeText").GetComponent<TextMesh>().text);
 		Assert.True(GameObject.Find("TimeText").renderer.enabled);
 		Play.SkipPan();
+		Play.Click("pause_button");
+		Host.Run(40);
+		Assert.False(Host.Click("pause_restart_button"));
+		Play.Click("pause_resume_button");
+		Host.Run(40);
 		Play.Shoot();
 		Host.Run(50);
-		Assert.InRange(int.Parse(GameObject.Find("TimeText").GetComponent<TextMesh>().text), 57, 59);
+		Assert.InRange(int.Parse(GameObject.Find("TimeText").GetComponent<TextMesh>().text), 55, 58);
 		Host.Opponent("playing");
 		Host.Touch("Hole");
 		Host.Run(30);
@@ -85,6 +90,42 @@ public class MultiplayerTests
 		Host.Opponent("finished");
 		Host.Run(1);
 		Assert.Contains("Nextpeer: tournament over, score 0", log);
+	}
+
+	[Fact]
+	public void ABombOrTheLastShotFinishesTheMatchOnceAndPaysTheGold()
+	{
+		List<string> log = Play.Log();
+		MultiplayerManager multiplayer = StartTournament();
+		Host.Opponent("playing");
+		LevelManager.CurrentLevel = 1;
+		Application.LoadLevel("Game");
+		Host.Run(2);
+		Play.SkipPan();
+		Play.Shoot();
+		Host.Touch("bomb(Clone)");
+		Host.Touch("bomb(Clone)");
+		Host.Run(130);
+		Assert.Equal("WaitingForPlayer", Host.Screen());
+		Assert.Single(log.FindAll(line => line == "Nextpeer: sent 01-00"));
+
+		multiplayer.Restart();
+		LevelManager.CurrentLevel = 0;
+		Application.LoadLevel("Game");
+		Host.Run(2);
+		Play.SkipPan();
+		MainGame game = Host.Game;
+		Play.Shoot();
+		Host.Touch("gold(Clone)");
+		Play.Until(() => game.ShotsRemaining == 2 && game.GameStatus == GameStatus.JALDEZA_GAMESTATUS_AIMING);
+		Play.Shoot();
+		Play.Until(() => game.ShotsRemaining == 1 && game.GameStatus == GameStatus.JALDEZA_GAMESTATUS_AIMING);
+		Play.Shoot();
+		Play.Until(() => game.GameStatus == GameStatus.JALDEZA_GAMESTATUS_LEVELEND);
+		Host.Run(40);
+		Assert.Equal("WaitingForPlayer", Host.Screen());
+		Assert.Equal(2, log.FindAll(line => line == "Nextpeer: sent 01-00").Count);
+		Assert.Equal(10, Singleton<ItemManager>.Instance.Gold);
 	}
 
 	[Fact]

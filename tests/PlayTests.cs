@@ -21,6 +21,20 @@ public class PlayTests
 	}
 
 	[Fact]
+	public void AStoneLostToAWallFailsTheLevel()
+	{
+		MainGame game = Play.Boot();
+		Play.SkipPan();
+		Play.Shoot();
+		Host.Run(10);
+		game.CurrentRock.GetComponent<RockScript>().CollidedWithWall();
+		Play.Until(() => game.GameStatus != GameStatus.JALDEZA_GAMESTATUS_SHOOT);
+		Assert.Equal(GameStatus.JALDEZA_GAMESTATUS_LEVELEND, game.GameStatus);
+		Host.Run(40);
+		Assert.Equal("LoseScreen", Host.Screen());
+	}
+
+	[Fact]
 	public void AHoleInOneScoresSavesAndOpensTheNextLevel()
 	{
 		MainGame game = Play.Boot();

@@ -50,6 +50,22 @@ public class SaveFileTests
 	}
 
 	[Fact]
+	public void ABrokenLevelFileIsMadeAnewAndAFolderThatTakesNoFileFails()
+	{
+		string data = FreshData();
+		File.WriteAllText(data + "/Levels.xml", "<GFZ><Stage><Level level=\"0\" highscore=");
+		LevelManager.CurrentLevel = 0;
+		LevelManager levels = new GameObject("Scripts").AddComponent<LevelManager>();
+		levels.Load();
+		Assert.Equal(30, levels.GetNumberOfLevels());
+		Assert.False(levels.CurrentLevelInfo.IsLocked);
+		Assert.True(LevelManager.GetLevelInfos()[1].IsLocked);
+
+		Application.persistentDataPath = "/proc/sys";
+		Assert.ThrowsAny<IOException>(() => LevelManager.GetLevelInfos());
+	}
+
+	[Fact]
 	public void ItemsStartWithTheFirstStoneAndBroomAndABuyTakesGoldOnce()
 	{
 		FreshData();

@@ -153,10 +153,24 @@ public class UiTests
 		Mouse(400 - 96, 240, false, 3);
 		Assert.Equal(0, pressed);
 
-		grid.Initialize(items, false, 2, 2, Vector2.zero, new Vector2(2, 2), new Vector2(0, 10), 0);
-		grid.CurrentPage = 2;
-		Mouse(0, 0, false, 20);
-		Assert.Equal(new Vector3(0, -20, 0), grid.transform.localPosition);
+		// The last page holds one full row, and a press made while the grid slides there is no tap.
+		Mouse(400, 240, true);
+		Mouse(160, 240, true);
+		Mouse(160, 240, false, 20);
+		Mouse(400, 240, true);
+		Mouse(160, 240, true);
+		Mouse(160, 240, false);
+		Mouse(400 - 96, 240, true, 20);
+		Mouse(400 - 96, 240, false, 3);
+		Assert.Equal(2, grid.CurrentPage);
+		Assert.Equal(-20, grid.transform.localPosition.x, 3);
+		Assert.Equal(0, pressed);
+
+		grid.Initialize(items, false, 2, 2, Vector2.zero, new Vector2(2, 2), new Vector2(0, 10), 1);
+		Mouse(400, 400, true);
+		Mouse(400, 160, true);
+		Mouse(400, 160, false, 20);
+		Assert.Equal(-20, grid.transform.localPosition.y, 3);
 		Assert.InRange(items[8].transform.position.y, -5f, 5f);
 	}
 
