@@ -48,7 +48,7 @@ public class MainGame : MonoBehaviour
 	private bool isGameOver;
 	private int goldNumber;
 	private int goldCollected;
-	private float wieghtShootStrengthMuliplier = 1.0f;
+	private float weightShootStrengthMultiplier = 1.0f;
 	private List<float> sweepQueue = new List<float>();
 	private List<Vector3> sweepPosition = new List<Vector3>();
 	private Vector3 lastMousePosition = Vector3.zero;
@@ -57,8 +57,8 @@ public class MainGame : MonoBehaviour
 	private float shootStrength;
 	private float sweepStrength;
 	private Vector3 initialForce;
-	private float brilliantIdea;
-	private float maxBrilliantIdea;
+	private float accumulatedZSweep;
+	private float maxAccumulatedZSweep;
 	private bool isPaused;
 	private float multiplayerTime;
 	private bool rockStoppedTimerActive;
@@ -409,8 +409,8 @@ public class MainGame : MonoBehaviour
 
 		rockStoppedTimerActive = false;
 		rockStoppedTimer = 0.0f;
-		brilliantIdea = 0;
-		maxBrilliantIdea = 400;
+		accumulatedZSweep = 0;
+		maxAccumulatedZSweep = 400;
 	}
 
 	// Sets up the player rock at its start position for a new level
@@ -425,19 +425,19 @@ public class MainGame : MonoBehaviour
 		case RockWeight.ROCKWEIGHT_LIGHT:
 			// The shot force is scaled by rock weight: light 0.33, medium 1, heavy 7. Heavy rocks
 			// also get lower drag in CustomPhysics.
-			wieghtShootStrengthMuliplier = 0.33f;
+			weightShootStrengthMultiplier = 0.33f;
 			currentRock = (GameObject)Instantiate (rockLightPrefab, 
 								                     startPosition, 
 								                     Quaternion.Euler (270, 270, 0));
 			break;
 		case RockWeight.ROCKWEIGHT_MEDIUM:
-			wieghtShootStrengthMuliplier = 1f;
+			weightShootStrengthMultiplier = 1f;
 			currentRock = (GameObject)Instantiate (rockNormalPrefab, 
 								                      startPosition, 
 								                      Quaternion.Euler (270, 270, 0));
 			break;
 		case RockWeight.ROCKWEIGHT_HEAVY:
-			wieghtShootStrengthMuliplier = 7f;
+			weightShootStrengthMultiplier = 7f;
 			currentRock = (GameObject)Instantiate (rockHeavyPrefab, 
 								                       startPosition, 
 								                       Quaternion.Euler (270, 270, 0));
@@ -544,20 +544,20 @@ public class MainGame : MonoBehaviour
 	private void CustomPhysics()
 	{
 		// Multiplier from the current broom type
-		float destroyPowerupMultiplier = 1f;
+		float broomMultiplier = 1f;
 		switch (itemManager.CurrentBroomType)
 		{
 		case BroomType.BROOMTYPE_X1:
-			destroyPowerupMultiplier = 1f;
+			broomMultiplier = 1f;
 			break;
 		case BroomType.BROOMTYPE_X2:
-			destroyPowerupMultiplier = 2f;
+			broomMultiplier = 2f;
 			break;
 		case BroomType.BROOMTYPE_X4:
-			destroyPowerupMultiplier = 4f;
+			broomMultiplier = 4f;
 			break;
 		case BroomType.BROOMTYPE_X6:
-			destroyPowerupMultiplier = 6f;
+			broomMultiplier = 6f;
 			break;
 		}
 		
@@ -600,7 +600,7 @@ public class MainGame : MonoBehaviour
 					// This doubles a local multiplier that is set once before the loop, so every
 					// light rock in the same frame doubles it again. Two light rocks under an x2
 					// broom leave it at 8.
-					destroyPowerupMultiplier *= 2f;
+					broomMultiplier *= 2f;
 					dragCoefficient = 0.45f - 0.025f * sweepStrength; 
 					break;
 				case RockWeight.ROCKWEIGHT_HEAVY:
@@ -621,39 +621,39 @@ public class MainGame : MonoBehaviour
 					// Since there is dependence on sweepStrength, make the original path okay for 7, though barely there
 					if(Mathf.Abs(rb.velocity.magnitude) > 0.2f)
 					{
-						// The "rotation" variable is the magnitude applied to the acceleration vector
-						float rotation = Mathf.Pow(10, -Mathf.Pow ((this.velocity.magnitude - lowerBound) / upperBound, 2))
+						// The magnitude applied to the acceleration vector
+						float curlMagnitude = Mathf.Pow(10, -Mathf.Pow ((this.velocity.magnitude - lowerBound) / upperBound, 2))
 							* (LevelManager.CurrentStage == StageType.CURRENT_STAGE_BAR ? sweepStrength / 3.0f : sweepStrength) 
-							* destroyPowerupMultiplier;
+							* broomMultiplier;
 						
 						
 						// Add the deviational vector, separated for clarity
-						float curlX = -sweepDirection.x * rotation * curlStrengthX;
-						float curlZ = -sweepDirection.z * rotation * curlStrengthZ;
+						float curlX = -sweepDirection.x * curlMagnitude * curlStrengthX;
+						float curlZ = -sweepDirection.z * curlMagnitude * curlStrengthZ;
 
 						switch(LevelManager.CurrentStage)
 						{
 						case StageType.CURRENT_STAGE_CARGOSHIP:
-							rb.AddForce(new Vector3(curlX, 0, curlZ * destroyPowerupMultiplier));
+							rb.AddForce(new Vector3(curlX, 0, curlZ * broomMultiplier));
 							break;
 						case StageType.CURRENT_STAGE_BAR:
-							rb.AddForce(new Vector3(curlX, 0, curlZ * destroyPowerupMultiplier));
+							rb.AddForce(new Vector3(curlX, 0, curlZ * broomMultiplier));
 							break;
 						case StageType.CURRENT_STAGE_SPACESHIP:
 							// Increased sweep strength = reduced sweep strength curl effect overtime
 							
 							// Away from the hole
 							float zSweepMagnitude = Mathf.Clamp (sweepStrength / 5.0f, -1.0f, 1.0f) * sweepDirection.z;
-							brilliantIdea += Mathf.Abs (zSweepMagnitude);
+							accumulatedZSweep += Mathf.Abs (zSweepMagnitude);
 							
-							if(brilliantIdea > maxBrilliantIdea)
+							if(accumulatedZSweep > maxAccumulatedZSweep)
 							{
-								brilliantIdea = maxBrilliantIdea;
+								accumulatedZSweep = maxAccumulatedZSweep;
 							}
 							
-							float sweepPenalisation = 1.0f - (brilliantIdea / maxBrilliantIdea) + 0.05f;
+							float sweepPenalisation = 1.0f - (accumulatedZSweep / maxAccumulatedZSweep) + 0.05f;
 							
-							rb.AddForce(new Vector3(curlX, 0, curlZ * sweepPenalisation * destroyPowerupMultiplier));
+							rb.AddForce(new Vector3(curlX, 0, curlZ * sweepPenalisation * broomMultiplier));
 							break;
 						}
 					}
@@ -769,15 +769,15 @@ public class MainGame : MonoBehaviour
 
 	private float GetAngle(Vector3 source, Vector3 target)
 	{		
-		float rhs = (target.z - source.z) * aimSensitivityZ;
-		float lhs = (target.x - source.x) * aimSensitivityX;
+		float zOffset = (target.z - source.z) * aimSensitivityZ;
+		float xOffset = (target.x - source.x) * aimSensitivityX;
 		
-		float hypontenuse = Mathf.Sqrt (Mathf.Pow (rhs, 2) + Mathf.Pow (lhs, 2));
+		float hypotenuse = Mathf.Sqrt (Mathf.Pow (zOffset, 2) + Mathf.Pow (xOffset, 2));
 		
-		// Angle in degrees (57.29578 = 180/π) measured from the scaled Z axis. Because both axes
-		// share the same sensitivity, the scaling cancels out. If source equals target, the
-		// hypotenuse is 0 and the result is NaN.
-		float angle = 57.29578f * Mathf.Asin (lhs / hypontenuse);
+		// Angle in degrees measured from the scaled Z axis. Because both axes share the same
+		// sensitivity, the scaling cancels out. If source equals target, the hypotenuse is 0 and
+		// the result is NaN.
+		float angle = Mathf.Rad2Deg * Mathf.Asin (xOffset / hypotenuse);
 
 		return angle;
 	}
@@ -945,22 +945,22 @@ public class MainGame : MonoBehaviour
 					float z = mouseAimPosition.z - mouseStartAim.z;
 					float x = mouseAimPosition.x - mouseStartAim.x;
 
-					// Bounds hypontenuse value to make speed the strongest possible
-					float hypontenuse = Mathf.Sqrt(Mathf.Pow (z, 2) + Mathf.Pow (x, 2));
-					if (hypontenuse > 3f)
+					// Bounds hypotenuse value to make speed the strongest possible
+					float hypotenuse = Mathf.Sqrt(Mathf.Pow (z, 2) + Mathf.Pow (x, 2));
+					if (hypotenuse > 3f)
 					{
-						hypontenuse = 3f;
+						hypotenuse = 3f;
 					}
-					if (hypontenuse < 0.5f)
+					if (hypotenuse < 0.5f)
 					{
-						hypontenuse = 0.5f;
+						hypotenuse = 0.5f;
 					}
 
 					// Drag length is clamped to 0.5 to 3 world units and mapped linearly onto the
 					// minStrength to maxStrength range. For example, a length of 1.75 gives 4000 +
 					// 0.5 × 1000 = 4500.
-					shootStrength = minStrength + ((hypontenuse - 0.5f) / 2.5f * (maxStrength - minStrength));
-					gameGUIScript.SetAimStrengthGradient((hypontenuse - 0.5f) / 2.5f);
+					shootStrength = minStrength + ((hypotenuse - 0.5f) / 2.5f * (maxStrength - minStrength));
+					gameGUIScript.SetAimStrengthGradient((hypotenuse - 0.5f) / 2.5f);
 					Vector3 direction = new Vector3 (Mathf.Cos (Mathf.Deg2Rad * aimRotation), 0, Mathf.Sin (-Mathf.Deg2Rad * aimRotation));
 
 					// Custom aiming projectile while dragging, updates aim line in Update method
@@ -998,9 +998,9 @@ public class MainGame : MonoBehaviour
 						float sinAngle = Mathf.Sin(Mathf.Deg2Rad * aimRotation);
 						float cosAngle = Mathf.Cos(Mathf.Deg2Rad * aimRotation);
 						
-						initialForce = new Vector3(cosAngle * shootStrength * wieghtShootStrengthMuliplier, 
+						initialForce = new Vector3(cosAngle * shootStrength * weightShootStrengthMultiplier, 
 						                           0, 
-						                           -sinAngle * shootStrength * wieghtShootStrengthMuliplier);
+						                           -sinAngle * shootStrength * weightShootStrengthMultiplier);
 						currentRock.rigidbody.AddForce(initialForce);
 
 						// Setting a small velocity after AddForce stops the stopped-rock checks
