@@ -37,7 +37,7 @@ struct BroomInfo
 /// </summary>
 struct RockInfo
 {
-	RockWeight rockWieght;
+	RockWeight rockWeight;
 	RockDesign rockDesign;
 	bool isUnlocked;
 	int cost;
@@ -60,10 +60,10 @@ struct RockInfo
 		set { rockDesign = value; }
 	}
 
-	internal RockWeight RockWieght
+	internal RockWeight RockWeight
 	{
-		get { return rockWieght; }
-		set { rockWieght = value; }
+		get { return rockWeight; }
+		set { rockWeight = value; }
 	}
 }
 
@@ -187,27 +187,27 @@ internal class ItemManager : Singleton<ItemManager>
 			foreach (RockDesign rockColour in Enum.GetValues(typeof(RockDesign)))
 			{
 				string cost = "0";
-				string wieght = "0";
+				string weight = "0";
 				switch (rockColour)
 				{
 					case RockDesign.ROCKCOLOUR_NORMAL:
-						wieght = ((int)RockWeight.ROCKWEIGHT_MEDIUM).ToString();
+						weight = ((int)RockWeight.ROCKWEIGHT_MEDIUM).ToString();
 						cost = 600.ToString();
 						break;
 					case RockDesign.ROCKCOLOUR_OFFROAD:
-						wieght = ((int)RockWeight.ROCKWEIGHT_MEDIUM).ToString();
+						weight = ((int)RockWeight.ROCKWEIGHT_MEDIUM).ToString();
 						cost = 600.ToString();
 						break;
 					case RockDesign.ROCKCOLOUR_TRON:
-						wieght = ((int)RockWeight.ROCKWEIGHT_LIGHT).ToString();
+						weight = ((int)RockWeight.ROCKWEIGHT_LIGHT).ToString();
 						cost = 3000.ToString();
 						break;
 					case RockDesign.ROCKCOLOUR_METAL:
-						wieght = ((int)RockWeight.ROCKWEIGHT_HEAVY).ToString();
+						weight = ((int)RockWeight.ROCKWEIGHT_HEAVY).ToString();
 						cost = 3000.ToString();
 						break;
 					default:
-						wieght = ((int)RockWeight.ROCKWEIGHT_MEDIUM).ToString();
+						weight = ((int)RockWeight.ROCKWEIGHT_MEDIUM).ToString();
 						cost = 600.ToString();
 						break;
 				}
@@ -228,9 +228,9 @@ internal class ItemManager : Singleton<ItemManager>
 				XmlAttribute costAttribute = saveData.CreateAttribute("cost");
 				costAttribute.Value = cost;
 				colourNode.Attributes.Append(costAttribute);
-				XmlAttribute wieghtAttribute = saveData.CreateAttribute("wieght");
-				wieghtAttribute.Value = wieght;
-				colourNode.Attributes.Append(wieghtAttribute);
+				XmlAttribute weightAttribute = saveData.CreateAttribute("wieght");
+				weightAttribute.Value = weight;
+				colourNode.Attributes.Append(weightAttribute);
 
 				coloursNode.AppendChild(colourNode);
 
@@ -285,7 +285,7 @@ internal class ItemManager : Singleton<ItemManager>
 					RockDesign = (RockDesign)Int32.Parse(colourNode.Attributes["colour"].Value),
 					IsUnlocked = bool.Parse(colourNode.Attributes["isUnlocked"].Value),
 					Cost = Int32.Parse(colourNode.Attributes["cost"].Value),
-					RockWieght = (RockWeight)Int32.Parse(colourNode.Attributes["wieght"].Value),
+					RockWeight = (RockWeight)Int32.Parse(colourNode.Attributes["wieght"].Value),
 				};
 				index++;
 			}

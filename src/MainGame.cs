@@ -419,7 +419,7 @@ public class MainGame : MonoBehaviour
 		isGameOver = false;
 		
 		// Set rock to initial settings
-		RockWeight rockWeight = itemManager.GetRockInfo (itemManager.CurrentRockDesign).RockWieght;
+		RockWeight rockWeight = itemManager.GetRockInfo (itemManager.CurrentRockDesign).RockWeight;
 		switch (rockWeight) 
 		{
 		case RockWeight.ROCKWEIGHT_LIGHT:
@@ -570,7 +570,7 @@ public class MainGame : MonoBehaviour
 			RockWeight rockWeight;
 			if(script != null)
 			{
-				rockWeight = rocks[i].GetComponent<RockScript>().Wieght;
+				rockWeight = rocks[i].GetComponent<RockScript>().Weight;
 			}
 			else
 			{

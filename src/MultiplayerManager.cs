@@ -4,7 +4,7 @@ class MultiplayerManager : Singleton<MultiplayerManager>
 {
 	public event System.Action<uint> TournamentStartCallback;
 	public event System.Action<NPTournamentStatusInfo> ReceivedTournamentStatusCallback;
-	bool infoRecieved;
+	bool infoReceived;
 
 	void Start()
 	{
@@ -22,7 +22,7 @@ class MultiplayerManager : Singleton<MultiplayerManager>
 			Nextpeer.DidReceiveTournamentResults += TournamentEndResults;
 			Nextpeer.DidReceiveTournamentStatus += TournamentStatusUpdate;
 
-			Nextpeer.DidReceiveTournamentCustomMessage += InfoRecieved;
+			Nextpeer.DidReceiveTournamentCustomMessage += InfoReceived;
 			
 			multiplayerEnabled = true;
 		}
@@ -63,7 +63,7 @@ class MultiplayerManager : Singleton<MultiplayerManager>
 	/// </summary>
 	internal void Restart()
 	{
-		infoRecieved = false;
+		infoReceived = false;
 		isInMultiplayerGame = true;
 		otherPlayerFinished = false;
 		isFinished = false;
@@ -93,7 +93,7 @@ class MultiplayerManager : Singleton<MultiplayerManager>
 		print ("Level finished");
 		if (Nextpeer.IsCurrentlyInTournament())
 		{
-			// A first byte of 1 is the finished signal that InfoRecieved checks on the other side.
+			// A first byte of 1 is the finished signal that InfoReceived checks on the other side.
 			byte[] level = new []{ (byte)1, (byte)0 };
 			Nextpeer.PushDataToOtherPlayers(level);
 		}
@@ -101,7 +101,7 @@ class MultiplayerManager : Singleton<MultiplayerManager>
 		isFinished = true;
 	}
 
-	void InfoRecieved(NPTournamentCustomMessageContainer message)
+	void InfoReceived(NPTournamentCustomMessageContainer message)
 	{
 		byte[] data = message.Message;
 		if (data[0] == 1)
@@ -118,11 +118,11 @@ class MultiplayerManager : Singleton<MultiplayerManager>
 			{
 				// The opponent is captured once per Restart. An opponent who stopped playing or
 				// forfeited counts as finished.
-				if (!infoRecieved)
+				if (!infoReceived)
 				{
 					otherPlayer = info.SortedResults[i];
 				}
-				infoRecieved = true;
+				infoReceived = true;
 				if (info.SortedResults[i].IsStillPlaying == false || info.SortedResults[i].DidForfeit)
 				{
 					otherPlayerLeft = true;

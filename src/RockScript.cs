@@ -17,7 +17,7 @@ public class RockScript : MonoBehaviour
 	
 	public Material topRedSkin;
 	
-	RockWeight wieght;
+	RockWeight weight;
 	
 	// Use this for initialization
 	void Start () 
@@ -44,28 +44,28 @@ public class RockScript : MonoBehaviour
 			// set to grey
 			gameObject.transform.FindChild("RockBottom").renderer.material = defaultSkin;
 			
-			wieght = RockWeight.ROCKWEIGHT_MEDIUM;
+			weight = RockWeight.ROCKWEIGHT_MEDIUM;
 			break;
 		case RockDesign.ROCKCOLOUR_TRON:
 			
 			// set to neon blue
 			gameObject.transform.FindChild("RockBottom").renderer.material = tronSkin;
 			
-			wieght = RockWeight.ROCKWEIGHT_LIGHT;
+			weight = RockWeight.ROCKWEIGHT_LIGHT;
 			break;
 		case RockDesign.ROCKCOLOUR_METAL:
 			
 			// set to greyish blue
 			gameObject.transform.FindChild("RockBottom").renderer.material = metalSkin;
 			
-			wieght = RockWeight.ROCKWEIGHT_HEAVY;
+			weight = RockWeight.ROCKWEIGHT_HEAVY;
 			break;
 		case RockDesign.ROCKCOLOUR_OFFROAD:
 			
 			// set to green yonder
 			gameObject.transform.FindChild("RockBottom").renderer.material = offroadSkin;
 			
-			wieght = RockWeight.ROCKWEIGHT_MEDIUM;
+			weight = RockWeight.ROCKWEIGHT_MEDIUM;
 			break;
 		}
 	}
@@ -163,9 +163,9 @@ public class RockScript : MonoBehaviour
 	}
 	
 	
-	internal RockWeight Wieght 
+	internal RockWeight Weight 
 	{
-		get { return wieght; }
+		get { return weight; }
 	}
 	
 }

@@ -75,9 +75,9 @@ public class SaveFileTests
 		Assert.False(items.GetRockInfo(RockDesign.ROCKCOLOUR_TRON).IsUnlocked);
 		Assert.True(items.GetBroomItemInfo(BroomType.BROOMTYPE_X1).IsUnlocked);
 		Assert.False(items.GetBroomItemInfo(BroomType.BROOMTYPE_X2).IsUnlocked);
-		Assert.Equal(RockWeight.ROCKWEIGHT_LIGHT, items.GetRockInfo(RockDesign.ROCKCOLOUR_TRON).RockWieght);
-		Assert.Equal(RockWeight.ROCKWEIGHT_HEAVY, items.GetRockInfo(RockDesign.ROCKCOLOUR_METAL).RockWieght);
-		Assert.Equal(RockWeight.ROCKWEIGHT_MEDIUM, items.GetRockInfo(RockDesign.ROCKCOLOUR_OFFROAD).RockWieght);
+		Assert.Equal(RockWeight.ROCKWEIGHT_LIGHT, items.GetRockInfo(RockDesign.ROCKCOLOUR_TRON).RockWeight);
+		Assert.Equal(RockWeight.ROCKWEIGHT_HEAVY, items.GetRockInfo(RockDesign.ROCKCOLOUR_METAL).RockWeight);
+		Assert.Equal(RockWeight.ROCKWEIGHT_MEDIUM, items.GetRockInfo(RockDesign.ROCKCOLOUR_OFFROAD).RockWeight);
 
 		items.AddGold(5000);
 		Assert.True(items.BuyRockColour(RockDesign.ROCKCOLOUR_TRON));
@@ -108,7 +108,7 @@ public class SaveFileTests
 		Host.Run(2);
 		GameObject stone = Host.Game.CurrentRock;
 		Assert.Equal("rock_metal(Clone)", stone.name);
-		Assert.Equal(RockWeight.ROCKWEIGHT_HEAVY, stone.GetComponent<RockScript>().Wieght);
+		Assert.Equal(RockWeight.ROCKWEIGHT_HEAVY, stone.GetComponent<RockScript>().Weight);
 		Assert.Equal("rock_greyish_blue", stone.transform.FindChild("RockBottom").renderer.material.name);
 		Assert.Equal("rock_top_red", stone.transform.FindChild("RockTop").renderer.material.name);
 		Assert.Equal("x6", GameObject.Find("broom_type").GetComponent<TextMesh>().text);
