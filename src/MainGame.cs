@@ -344,8 +344,7 @@ public class MainGame : MonoBehaviour
 	// Does the work for when the player has won the level (scored high enough)
 	private void LevelCompleted(bool holeInOne)
 	{
-		// Cast to long so the unsigned score compares correctly with the stored high score.
-		if ((long)score > levelManager.CurrentLevelInfo.Highscore) 
+		if (score > levelManager.CurrentLevelInfo.Highscore) 
 		{
 			levelManager.SetHighScore (score);
 		}
@@ -353,15 +352,15 @@ public class MainGame : MonoBehaviour
 		int stars = 0;
 		// Star bands: above 10000 gives 4, 5002 to 10000 gives 3, 3002 to 5001 gives 2, anything
 		// else gives 1. A hole in one always gives 4.
-		if (score > 10000) 
+		if (score > GameSettings.FOUR_STAR_SCORE) 
 		{
 			stars = 4;
 		} 
-		else if (score > 5001) 
+		else if (score > GameSettings.THREE_STAR_SCORE) 
 		{
 			stars = 3;
 		} 
-		else if (score > 3001) 
+		else if (score > GameSettings.TWO_STAR_SCORE) 
 		{
 			stars = 2;
 		} 

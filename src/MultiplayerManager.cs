@@ -93,9 +93,9 @@ class MultiplayerManager : Singleton<MultiplayerManager>
 		print ("Level finished");
 		if (Nextpeer.IsCurrentlyInTournament())
 		{
-			// A first byte of 1 is the finished signal that InfoReceived checks on the other side.
-			byte[] level = new []{ (byte)1, (byte)0 };
-			Nextpeer.PushDataToOtherPlayers(level);
+			// A first byte of Finished is the signal that InfoReceived checks on the other side.
+			byte[] finishedMessage = new []{ (byte)PacketInfoType.Finished, (byte)0 };
+			Nextpeer.PushDataToOtherPlayers(finishedMessage);
 		}
 
 		isFinished = true;
@@ -104,7 +104,7 @@ class MultiplayerManager : Singleton<MultiplayerManager>
 	void InfoReceived(NPTournamentCustomMessageContainer message)
 	{
 		byte[] data = message.Message;
-		if (data[0] == 1)
+		if (data[0] == (byte)PacketInfoType.Finished)
 		{
 			otherPlayerFinished = true;
 		}
