@@ -673,8 +673,8 @@ public class GameGUI : MonoBehaviour
 			audioSource.PlayOneShot(winSFX);
 		
 		// Totals start at 0 and are counted up in Update once the stars have played.
-		this.levelCompleteScoreText.text = (0).ToString();
-		this.levelCompleteGoldText.text = (0).ToString();
+		this.levelCompleteScoreText.text = "0";
+		this.levelCompleteGoldText.text = "0";
 		this.levelCompleteHighscoreText.text = highscore.ToString();
 		
 		this.HideAllScreens(true,false,false);
@@ -1169,7 +1169,7 @@ public class GameGUI : MonoBehaviour
 						// Only the star that reaches the earned count is marked last, and that one
 						// starts the gold and score count in StarAnimationComplete.
 						StartCoroutine(AnimateStar(this.levelCompleteStars[0],
-							iTween.Hash("isLast",(this.currentGUIStars==this.stars)?true:false,"count",0)));
+							iTween.Hash("isLast",this.currentGUIStars==this.stars,"count",0)));
 					}
 					if(this.currentGUIStars >= 2 && !this.levelCompleteStars[1].renderer.enabled)
 					{
@@ -1178,7 +1178,7 @@ public class GameGUI : MonoBehaviour
 						this.levelCompleteStars[1].renderer.material.color = new Color(1,1,1,0);
 						this.starEffect.transform.localPosition = this.levelCompleteStars[1].transform.localPosition;
 						StartCoroutine(AnimateStar(this.levelCompleteStars[1],
-							iTween.Hash("isLast",(this.currentGUIStars==this.stars)?true:false,"count",1)));
+							iTween.Hash("isLast",this.currentGUIStars==this.stars,"count",1)));
 					}
 					if(this.currentGUIStars >= 3 && !this.levelCompleteStars[2].renderer.enabled)
 					{
@@ -1187,7 +1187,7 @@ public class GameGUI : MonoBehaviour
 						this.levelCompleteStars[2].renderer.material.color = new Color(1,1,1,0);
 						this.starEffect.transform.localPosition = this.levelCompleteStars[2].transform.localPosition;
 						StartCoroutine(AnimateStar(this.levelCompleteStars[2],
-							iTween.Hash("isLast",(this.currentGUIStars==this.stars)?true:false,"count",2)));
+							iTween.Hash("isLast",this.currentGUIStars==this.stars,"count",2)));
 					}
 					if(this.currentGUIStars >= 4 && !this.levelCompleteStars[3].renderer.enabled)
 					{

@@ -120,7 +120,7 @@ internal class ItemManager : Singleton<ItemManager>
 			// Gold
 			XmlNode goldNode = saveData.CreateNode(XmlNodeType.Element, "Gold", null);
 			XmlAttribute goldAttribute = saveData.CreateAttribute("amount");
-			goldAttribute.Value = 0.ToString();
+			goldAttribute.Value = "0";
 			goldNode.Attributes.Append(goldAttribute);
 			saveNode.AppendChild(goldNode);
 
@@ -132,23 +132,23 @@ internal class ItemManager : Singleton<ItemManager>
 			// integer value.
 			foreach(BroomType broomType in Enum.GetValues(typeof(BroomType)))
 			{
-				string cost = 0.ToString();
+				string cost = "0";
 				switch (broomType)
 				{
 					case BroomType.BROOMTYPE_X1:
-						cost = 0.ToString();
+						cost = "0";
 						break;
 					case BroomType.BROOMTYPE_X2:
-						cost = 2000.ToString();
+						cost = "2000";
 						break;
 					case BroomType.BROOMTYPE_X4:
-						cost = 4500.ToString();
+						cost = "4500";
 						break;
 					case BroomType.BROOMTYPE_X6:
-						cost = 8000.ToString();
+						cost = "8000";
 						break;
 					default:
-						cost = 0.ToString();
+						cost = "0";
 						break;
 				}
 
@@ -157,7 +157,7 @@ internal class ItemManager : Singleton<ItemManager>
 				broomItemInfos[index] = new BroomInfo
 				{
 					BroomType = broomType,
-					IsUnlocked = (int)broomType == 0 ? true : false,
+					IsUnlocked = broomType == BroomType.BROOMTYPE_X1,
 				};
 
 				XmlNode broomNode = saveData.CreateNode(XmlNodeType.Element, "Broom", null);
@@ -165,7 +165,7 @@ internal class ItemManager : Singleton<ItemManager>
 				typeAttribute.Value = ((int)broomType).ToString();
 				broomNode.Attributes.Append(typeAttribute);
 				XmlAttribute isUnlockedAttribute = saveData.CreateAttribute("isUnlocked");
-				isUnlockedAttribute.Value = ((int)broomType == 0 ? true : false).ToString();
+				isUnlockedAttribute.Value = (broomType == BroomType.BROOMTYPE_X1).ToString();
 				broomNode.Attributes.Append(isUnlockedAttribute);
 				XmlAttribute costAttribute = saveData.CreateAttribute("cost");
 				costAttribute.Value = cost;
@@ -192,30 +192,30 @@ internal class ItemManager : Singleton<ItemManager>
 				{
 					case RockDesign.ROCKCOLOUR_NORMAL:
 						weight = ((int)RockWeight.ROCKWEIGHT_MEDIUM).ToString();
-						cost = 600.ToString();
+						cost = "600";
 						break;
 					case RockDesign.ROCKCOLOUR_OFFROAD:
 						weight = ((int)RockWeight.ROCKWEIGHT_MEDIUM).ToString();
-						cost = 600.ToString();
+						cost = "600";
 						break;
 					case RockDesign.ROCKCOLOUR_TRON:
 						weight = ((int)RockWeight.ROCKWEIGHT_LIGHT).ToString();
-						cost = 3000.ToString();
+						cost = "3000";
 						break;
 					case RockDesign.ROCKCOLOUR_METAL:
 						weight = ((int)RockWeight.ROCKWEIGHT_HEAVY).ToString();
-						cost = 3000.ToString();
+						cost = "3000";
 						break;
 					default:
 						weight = ((int)RockWeight.ROCKWEIGHT_MEDIUM).ToString();
-						cost = 600.ToString();
+						cost = "600";
 						break;
 				}
 
 				rockInfos[index] = new RockInfo
 				{
 					RockDesign = rockColour,
-					IsUnlocked = (int)rockColour == 0 ? true : false,
+					IsUnlocked = rockColour == RockDesign.ROCKCOLOUR_NORMAL,
 				};
 
 				XmlNode colourNode = saveData.CreateNode(XmlNodeType.Element, "Colour", null);
@@ -223,7 +223,7 @@ internal class ItemManager : Singleton<ItemManager>
 				colourAttribute.Value = ((int)rockColour).ToString();
 				colourNode.Attributes.Append(colourAttribute);
 				XmlAttribute isUnlockedAttribute = saveData.CreateAttribute("isUnlocked");
-				isUnlockedAttribute.Value = ((int)rockColour == 0 ? true : false).ToString();
+				isUnlockedAttribute.Value = (rockColour == RockDesign.ROCKCOLOUR_NORMAL).ToString();
 				colourNode.Attributes.Append(isUnlockedAttribute);
 				XmlAttribute costAttribute = saveData.CreateAttribute("cost");
 				costAttribute.Value = cost;

@@ -294,7 +294,7 @@ class LevelManager : MonoBehaviour
 						levelNode.Attributes.Append(levelAttribute);
 
 						XmlAttribute highscoreAttribute = saveData.CreateAttribute("highscore");
-						highscoreAttribute.Value = 0.ToString();
+						highscoreAttribute.Value = "0";
 						levelNode.Attributes.Append(highscoreAttribute);
 
 						XmlAttribute isLockedAttribute = saveData.CreateAttribute("isLocked");
@@ -302,7 +302,7 @@ class LevelManager : MonoBehaviour
 						levelNode.Attributes.Append(isLockedAttribute);
 
 						XmlAttribute starsAttribute = saveData.CreateAttribute("stars");
-						starsAttribute.Value = 0.ToString();
+						starsAttribute.Value = "0";
 						levelNode.Attributes.Append(starsAttribute);
 
 						stageNode.AppendChild(levelNode);

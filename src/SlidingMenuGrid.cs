@@ -245,7 +245,7 @@ public class SlidingMenuGrid : MonoBehaviour
                 // index stays within 0..iPageCount-1.
                 if (iPageCount > 1 && Mathf.Abs(fMoveDelta) > fMoveDeadZone)
                 {
-                    bool further = fMoveDelta < 0 ? true : false;
+                    bool further = fMoveDelta < 0;
                     if (further == true && iPageCount > iCurrentPage+1)
                     {
                         iCurrentPage++;
