@@ -21,7 +21,7 @@ public class GameGUI : MonoBehaviour
 	
 	/**PRIVATE VARIABLES**/
 	private AudioSource audioSource;
-	private GameObject currentStartSoundEffect;
+	private GameObject currentStarSoundEffect;
 	
 	private MainGame mainGameScript;
 	private MainCameraScript mainCameraScript;
@@ -93,7 +93,7 @@ public class GameGUI : MonoBehaviour
 	
 	
 	[HideInInspector]
-	private MultiplayerManager mm;
+	private MultiplayerManager multiplayerManager;
 	private GameObject time;
 	private GameObject timeText;
 	internal GameObject TimeText {
@@ -130,7 +130,7 @@ public class GameGUI : MonoBehaviour
 		//Initialize private variables
 		this.resolutionManager = Singleton<ResolutionManager>.Instance;
 		this.settingsManager = Singleton<SettingsManager>.Instance;
-		this.mm = Singleton<MultiplayerManager>.Instance;
+		this.multiplayerManager = Singleton<MultiplayerManager>.Instance;
 		this.adManager = Singleton<AdManager>.Instance;
 		
 		audioSource = GetComponent<AudioSource>();	
@@ -258,7 +258,7 @@ public class GameGUI : MonoBehaviour
 	void Start()
 	{
 		// The timer is only shown in multiplayer.
-		if(!mm.IsInMultiplayerGame)
+		if(!multiplayerManager.IsInMultiplayerGame)
 		{
 			foreach(Renderer render in time.GetComponentsInChildren<Renderer>())
 			{
@@ -408,9 +408,9 @@ public class GameGUI : MonoBehaviour
 	private void Quit(System.Object sender, ButtonPressEventArgs args)
 	{
 		// Leaving a multiplayer game reports a rage quit before the level quits.
-		if(mm.IsInMultiplayerGame)
+		if(multiplayerManager.IsInMultiplayerGame)
 		{
-			mm.RageQuit();
+			multiplayerManager.RageQuit();
 		}
 		
 		mainGameScript.Quit();
@@ -468,7 +468,7 @@ public class GameGUI : MonoBehaviour
 	
 	internal void FinishTournament(System.Object sender, ButtonPressEventArgs args)
 	{
-		mm.FinishTournament(mainGameScript.Score);
+		multiplayerManager.FinishTournament(mainGameScript.Score);
 	}
 	
 	private void ToggleMusic(System.Object sender, ButtonPressEventArgs args)
@@ -563,9 +563,6 @@ public class GameGUI : MonoBehaviour
 		target.transform.localScale=Vector3.one;
 		iTween.Stop(target);
 		yield return new WaitForSeconds(.00001f);
-		Hashtable tempHash = new Hashtable();
-		tempHash.Add("target",target);
-		tempHash.Add("callback",callback);
 		// The callback passes straight through oncompleteparams to ZoomOutFinished, so it must not
 		// be null.
 		iTween.ScaleTo(target,iTween.Hash("ignoretimescale",true,"scale",Vector3.zero,"time",.5f,
@@ -580,7 +577,7 @@ public class GameGUI : MonoBehaviour
 	{
 		if(target != null){
 			this.SetScreenButtonsEnabled(target,true);
-			if(target == this.pauseScreen && mm.IsInMultiplayerGame)
+			if(target == this.pauseScreen && multiplayerManager.IsInMultiplayerGame)
 			{
 				this.pauseScreen.transform.FindChild("pause_restart_button").GetComponent<BoxCollider2D>().enabled = false;
 			}
@@ -627,8 +624,8 @@ public class GameGUI : MonoBehaviour
 		this.tutorial6Screen.SetActive(false);
 		this.endGameScreen.SetActive(false);
 		
-		if(currentStartSoundEffect != null)
-			Destroy(currentStartSoundEffect);
+		if(currentStarSoundEffect != null)
+			Destroy(currentStarSoundEffect);
 			
 		this.SetButtonEnabled(buttonEnabled);
 		if(resume){
@@ -648,7 +645,7 @@ public class GameGUI : MonoBehaviour
 	{
 		this.HideAllScreens(true,false,false);
 		this.pauseScreen.SetActive(true);
-		if(mm.IsInMultiplayerGame)
+		if(multiplayerManager.IsInMultiplayerGame)
 		{
 			// In multiplayer the restart collider is turned off and the game is not paused. The
 			// screen's other colliders come back on at the end of the zoom; ZoomInFinished keeps
@@ -936,7 +933,7 @@ public class GameGUI : MonoBehaviour
 		{
 			// Ratio is the row's fraction of the whole texture, 0 at the bottom row rising toward
 			// 1 at the top, so strength 0.5 fills the lower half of the rows.
-			float ratio = (float)i/(float)(colours.Length);
+			float ratio = (float)i/colours.Length;
 			if(strength>ratio)
 			{
 				// Colour runs from yellow at the bottom to red at the top, so only high strength
@@ -985,19 +982,19 @@ public class GameGUI : MonoBehaviour
 		return p2;
 	}
 	
-	//Gets the IPoint.y = 0 plane position of the mouse position
+	//Gets the y = 0 plane position of the mouse position
 	private Vector3 GetMouseToIceSurface(){
-		  Ray ra = Camera.main.ScreenPointToRay(Input.mousePosition);
+		  Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 		  if(this.mainGameScript.CurrentRock != null)
 		  {
 			  Vector3 currentRockPosition = new Vector3(this.mainGameScript.CurrentRock.transform.localPosition.x,0,this.mainGameScript.CurrentRock.transform.localPosition.z);
 		  
 			  //Trivial line plane intersection
-			  Plane p1 = new Plane(Vector3.up,Vector3.zero);
+			  Plane plane = new Plane(Vector3.up,Vector3.zero);
 			  float distance;
-			  if(p1.Raycast(ra,out distance))
+			  if(plane.Raycast(ray,out distance))
 			  {
-				  Vector3 target = ra.GetPoint(distance);
+				  Vector3 target = ray.GetPoint(distance);
 				  // Points inside the -2 to 2 z band of the sheet are used as is. Points outside
 				  // it give a direction from the rock, taken 20 units out and cut short at the
 				  // first layer 9 hit.
@@ -1006,23 +1003,21 @@ public class GameGUI : MonoBehaviour
 					  return target;
 				  }
 				  else{
-					  Vector3 diff = (target - currentRockPosition);
-					  Vector3 t2 = diff.normalized;
-					  return this.GetAimTarget(currentRockPosition,currentRockPosition + t2*20);
+					  Vector3 direction = (target - currentRockPosition).normalized;
+					  return this.GetAimTarget(currentRockPosition,currentRockPosition + direction*20);
 				  }
 			  }
 			  else
 			  {
 				  // When the ray misses the ice plane, for example when it points above the
 				  // horizon, a far vertical plane at x = 1000 gives a direction instead.
-				  Plane p2 = new Plane(new Vector3(1,0,0),new Vector3(1000,0,0));
-				  float d;
-				  if(p2.Raycast(ra,out d))
+				  Plane frontPlane = new Plane(new Vector3(1,0,0),new Vector3(1000,0,0));
+				  float frontDistance;
+				  if(frontPlane.Raycast(ray,out frontDistance))
 				  {
-					  Vector3 t2 = ra.GetPoint(d);
-					  Vector3 diff = (new Vector3(t2.x,0,t2.z) - currentRockPosition);
-					  Vector3 t = diff.normalized;
-					  return this.GetAimTarget(currentRockPosition,currentRockPosition + t*20);
+					  Vector3 target = ray.GetPoint(frontDistance);
+					  Vector3 direction = (new Vector3(target.x,0,target.z) - currentRockPosition).normalized;
+					  return this.GetAimTarget(currentRockPosition,currentRockPosition + direction*20);
 				  }
 			  }
 		  }
@@ -1090,7 +1085,7 @@ public class GameGUI : MonoBehaviour
 			
 			// A looping tally sound is kept here so the score tally or HideAllScreens can destroy
 			// it.
-			currentStartSoundEffect = (GameObject)Instantiate(StarSoundEffect,Vector3.zero,Quaternion.identity);
+			currentStarSoundEffect = (GameObject)Instantiate(StarSoundEffect,Vector3.zero,Quaternion.identity);
 		}
 	}
 	
@@ -1098,12 +1093,9 @@ public class GameGUI : MonoBehaviour
 	{
 		// This check runs every frame and does not stop after the first call, so FinishTournament
 		// is called again on each frame while the tournament reports finished.
-		if(mm.IsInMultiplayerGame && mm.IsTournamentFinished())
+		if(multiplayerManager.IsInMultiplayerGame && multiplayerManager.IsTournamentFinished())
 		{
-			mm.FinishTournament(mainGameScript.Score);
-		}
-		else
-		{
+			multiplayerManager.FinishTournament(mainGameScript.Score);
 		}
 		
 		// The tally only counts once the zoom-in tween on the screen has ended, so the numbers
@@ -1119,8 +1111,8 @@ public class GameGUI : MonoBehaviour
 				if(this.currentGUIScore >= this.mainGameScript.Score)
 				{
 					this.currentGUIScore = this.mainGameScript.Score;
-					if(currentStartSoundEffect != null)
-						Destroy(currentStartSoundEffect);
+					if(currentStarSoundEffect != null)
+						Destroy(currentStarSoundEffect);
 				}
 				
 				this.levelCompleteScoreText.text = this.currentGUIScore.ToString();
