@@ -33,8 +33,8 @@ public class GoldScript : MonoBehaviour {
         // LookRotation aims the text's forward axis away from the camera, and the extra 180-degree
         // turns on each axis flip it so the text reads the right way round to the viewer.
         Quaternion lookRotation = Quaternion.LookRotation(toTarget) * Quaternion.Euler(180f, 180f, 180);
-        GameObject _popupTextObj = (GameObject)Instantiate(popupText, popupSpawnPos, lookRotation);
-        _popupTextObj.GetComponent<TextMesh>().text = score.ToString();
+        GameObject popupTextObject = (GameObject)Instantiate(popupText, popupSpawnPos, lookRotation);
+        popupTextObject.GetComponent<TextMesh>().text = score.ToString();
     }
 	// Update is called once per frame
 	void Update () {

@@ -162,18 +162,9 @@ class LevelManager : MonoBehaviour
 				foreach (Transform child in level.transform)
 				{
 					// Position and rotation are taken in world space, scale in local space.
-					float x = child.gameObject.transform.position.x;
-					float y = child.gameObject.transform.position.y;
-					float z = child.gameObject.transform.position.z;
-
-					float xQ = child.gameObject.transform.rotation.x;
-					float yQ = child.gameObject.transform.rotation.y;
-					float zQ = child.gameObject.transform.rotation.z;
-					float w = child.gameObject.transform.rotation.w;
-
-					float xScale = child.gameObject.transform.localScale.x;
-					float yScale = child.gameObject.transform.localScale.y;
-					float zScale = child.gameObject.transform.localScale.z;
+					Vector3 position = child.position;
+					Quaternion rotation = child.rotation;
+					Vector3 scale = child.localScale;
 
 					// Only these five tags are recorded and other children are ignored. Obstacle
 					// maps to the bomb type.
@@ -182,9 +173,9 @@ class LevelManager : MonoBehaviour
 						gameObjectInfos.Add(new GameObjectInfo
 						{
 							GameObjectType = GameObjectType.GAMEOBJECTTYPE_ROCK,
-							Position = new Vector3(x, y, z),
-							Rotation = new Quaternion(xQ, yQ, zQ, w),
-							Scale = new Vector3(xScale, yScale, zScale),
+							Position = position,
+							Rotation = rotation,
+							Scale = scale,
 						});
 					}
 					else if (child.gameObject.tag.Equals("Gold"))
@@ -192,9 +183,9 @@ class LevelManager : MonoBehaviour
 						gameObjectInfos.Add(new GameObjectInfo
 						{
 							GameObjectType = GameObjectType.GAMEOBJECTTYPE_GOLD,
-							Position = new Vector3(x, y, z),
-							Rotation = new Quaternion(xQ, yQ, zQ, w),
-							Scale = new Vector3(xScale, yScale, zScale),
+							Position = position,
+							Rotation = rotation,
+							Scale = scale,
 						});
 					}
 					else if (child.gameObject.tag.Equals("Obstacle"))
@@ -202,9 +193,9 @@ class LevelManager : MonoBehaviour
 						gameObjectInfos.Add(new GameObjectInfo
 						{
 							GameObjectType = GameObjectType.GAMEOBJECTTYPE_BOMB,
-							Position = new Vector3(x, y, z),
-							Rotation = new Quaternion(xQ, yQ, zQ, w),
-							Scale = new Vector3(xScale, yScale, zScale),
+							Position = position,
+							Rotation = rotation,
+							Scale = scale,
 						});
 					}
 					else if (child.gameObject.tag.Equals("Box"))
@@ -214,9 +205,9 @@ class LevelManager : MonoBehaviour
 						gameObjectInfos.Add(new GameObjectInfo
 						{
 							GameObjectType = GameObjectType.GAMEOBJECTTYPE_BOX,
-							Position = new Vector3(x, y, z),
-							Rotation = new Quaternion(xQ, yQ, zQ, w),
-							Scale = new Vector3(xScale, yScale, zScale),
+							Position = position,
+							Rotation = rotation,
+							Scale = scale,
 							IsMoving = child.GetComponent<WallScript>().isMoving,
 							MoveDirection = child.GetComponent<WallScript>().moveDirection,
 							Distance = child.GetComponent<WallScript>().distance,
@@ -228,9 +219,9 @@ class LevelManager : MonoBehaviour
 						gameObjectInfos.Add(new GameObjectInfo
 						{
 							GameObjectType = GameObjectType.GAMEOBJECTTYPE_BOXTRI,
-							Position = new Vector3(x, y, z),
-							Rotation = new Quaternion(xQ, yQ, zQ, w),
-							Scale = new Vector3(xScale, yScale, zScale),
+							Position = position,
+							Rotation = rotation,
+							Scale = scale,
 
 						});
 					}

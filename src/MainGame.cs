@@ -569,7 +569,7 @@ public class MainGame : MonoBehaviour
 			RockWeight rockWeight;
 			if(script != null)
 			{
-				rockWeight = rocks[i].GetComponent<RockScript>().Weight;
+				rockWeight = script.Weight;
 			}
 			else
 			{
@@ -1121,8 +1121,7 @@ public class MainGame : MonoBehaviour
 			// Stores the velocity vector of the active rock for use in CustomPhysics
 			if(currentRock != null)
 			{
-				Vector3 rbVelocity = currentRock.GetComponent<Rigidbody>().velocity;
-				velocity = new Vector3(rbVelocity.x, rbVelocity.y, rbVelocity.z);
+				velocity = currentRock.GetComponent<Rigidbody>().velocity;
 			}
 			gameGUIScript.UpdateScore(score);
 		}

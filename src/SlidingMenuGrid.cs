@@ -182,7 +182,7 @@ public class SlidingMenuGrid : MonoBehaviour
             {
                 // Every collider under the point is expected to carry a ButtonScript, and all of
                 // them fire.
-                col.collider2D.gameObject.GetComponent<ButtonScript>().DoAction();
+                col.gameObject.GetComponent<ButtonScript>().DoAction();
             }
 
             // Focusing blocks a new touch until the grid has settled.
@@ -219,8 +219,7 @@ public class SlidingMenuGrid : MonoBehaviour
 
                 if (Mathf.Abs(fMoveDelta) > fMoveDeadZone)
                 {
-                    Vector2 temp = GetPositionOfCurrentPageWithOffset(fMoveDelta);
-                    gameObject.transform.localPosition = temp;
+                    gameObject.transform.localPosition = GetPositionOfCurrentPageWithOffset(fMoveDelta);
                     isMoving = true;
                 }
             }

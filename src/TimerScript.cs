@@ -13,7 +13,7 @@ public class TimerScript : MonoBehaviour
     Vector3 startPosition;
 	void Awake ()
 	{
-        startPosition = new Vector3(gameObject.transform.localPosition.x, gameObject.transform.localPosition.y, gameObject.transform.localPosition.z);
+        startPosition = gameObject.transform.localPosition;
         
         // The action is chosen once here, so setting TimerAction afterwards does not change what
         // happens at the end.
@@ -68,13 +68,13 @@ public class TimerScript : MonoBehaviour
     public void Float()
     {
         // Resetting to the start position keeps repeated floats from stacking.
-        gameObject.transform.localPosition = new Vector3(startPosition.x, startPosition.y, startPosition.z);
+        gameObject.transform.localPosition = startPosition;
         StartCoroutine(FloatUp());
     }
 
     public void Restart()
     {
-        gameObject.transform.localPosition = new Vector3(startPosition.x, startPosition.y, startPosition.z);
+        gameObject.transform.localPosition = startPosition;
         StartCoroutine(SlideInOut(3.0f));
     }
 

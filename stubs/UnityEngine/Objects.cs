@@ -198,7 +198,6 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return gameObject.rigidbody; } }
 		public Camera camera { get { return gameObject.camera; } }
 		public ParticleSystem particleSystem { get { return gameObject.particleSystem; } }
-		public Collider2D collider2D { get { return gameObject.GetComponent<Collider2D>(); } }
 		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return gameObject.GetComponentsInChildren<T>(); }
 
