@@ -15,7 +15,7 @@ public class SlidingMenuGrid : MonoBehaviour
     private Vector2 pagePadding;
     
     private Vector2 menuOrigin;
-    private Vector2 touchStop;
+    private Vector2 touchStart;
     
     private int iPageCount;
     private int iCurrentPage;
@@ -56,7 +56,7 @@ public class SlidingMenuGrid : MonoBehaviour
         this.pagePadding = pagePadding;
 
         menuOrigin = gameObject.transform.localPosition;
-        touchStop = Vector2.zero;
+        touchStart = Vector2.zero;
 
         iPageCount = 0;
         iCurrentPage = currentPage;
@@ -210,11 +210,11 @@ public class SlidingMenuGrid : MonoBehaviour
                 if (isVertical)
                 {
                     // Measured from where the touch began, not from last frame.
-                    fMoveDelta = currentMousePosition.x - touchStop.x;
+                    fMoveDelta = currentMousePosition.x - touchStart.x;
                 }
                 else
                 {
-                    fMoveDelta = currentMousePosition.y - touchStop.y;
+                    fMoveDelta = currentMousePosition.y - touchStart.y;
                 }
 
                 if (Mathf.Abs(fMoveDelta) > fMoveDeadZone)
@@ -233,7 +233,7 @@ public class SlidingMenuGrid : MonoBehaviour
                 return;
             }
 
-            touchStop = currentMousePosition;
+            touchStart = currentMousePosition;
             state = MenuState.MenuState_TrackingTouch;
         }
         else if (state == MenuState.MenuState_TrackingTouch && currentMousePressed == false && lastMousePressed == true)

@@ -10,7 +10,7 @@ public class StoreButtonScript : ButtonScript
     public Sprite equipPressedSprite;
     public Sprite equippedSprite;
     
-    StoreButtonType isEquipped;
+    StoreButtonType storeButtonType;
     bool buttonEnabled = true;
 
 	void Start ()
@@ -40,7 +40,7 @@ public class StoreButtonScript : ButtonScript
     internal override void DoAction()
     {
         base.DoAction();
-        switch (isEquipped)
+        switch (storeButtonType)
         {
             case StoreButtonType.NOT_OWNED:
                 gameObject.GetComponent<SpriteRenderer>().sprite = buttonDefaultSprite;
@@ -63,7 +63,7 @@ public class StoreButtonScript : ButtonScript
             {
                 case global::ButtonStatus.BUTTONSTATUS_BUTTONDEFAULT:
                     buttonStatus = global::ButtonStatus.BUTTONSTATUS_BUTTONOVER;
-                    switch (isEquipped)
+                    switch (storeButtonType)
                     {
                         case StoreButtonType.NOT_OWNED:
                             gameObject.GetComponent<SpriteRenderer>().sprite = buttonOverSprite;
@@ -103,7 +103,7 @@ public class StoreButtonScript : ButtonScript
             {
                 case global::ButtonStatus.BUTTONSTATUS_BUTTONOVER:
                     buttonStatus = global::ButtonStatus.BUTTONSTATUS_BUTTONDEFAULT;
-                    switch (isEquipped)
+                    switch (storeButtonType)
                     {
                         case StoreButtonType.NOT_OWNED:
                             gameObject.GetComponent<SpriteRenderer>().sprite = buttonDefaultSprite;
@@ -131,26 +131,26 @@ public class StoreButtonScript : ButtonScript
     internal void SetNotOwned()
     {
         buttonEnabled = false;
-        isEquipped = StoreButtonType.NOT_OWNED;
+        storeButtonType = StoreButtonType.NOT_OWNED;
         gameObject.GetComponent<SpriteRenderer>().sprite = buttonDefaultSprite;
     }
 
     internal void SetEquip()
     {
         buttonEnabled = true;
-        isEquipped = StoreButtonType.EQUIP;
+        storeButtonType = StoreButtonType.EQUIP;
         gameObject.GetComponent<SpriteRenderer>().sprite = equipSprite;
     }
 
     internal void SetEquipped()
     {
         buttonEnabled = false;
-        isEquipped = StoreButtonType.EQUIPPED;
+        storeButtonType = StoreButtonType.EQUIPPED;
         gameObject.GetComponent<SpriteRenderer>().sprite = equippedSprite;
     }
 
-    internal StoreButtonType IsEquipped
+    internal StoreButtonType StoreButtonType
     {
-        get { return isEquipped; }
+        get { return storeButtonType; }
     }
 }

@@ -95,7 +95,7 @@ public class UiTests
 		o.SendMessage("OnMouseDown", null);
 		o.SendMessage("OnMouseUp", null);
 		Assert.Same(button.equippedSprite, shown.sprite);
-		Assert.Equal(StoreButtonType.EQUIPPED, button.IsEquipped);
+		Assert.Equal(StoreButtonType.EQUIPPED, button.StoreButtonType);
 		Assert.Equal(1, pressed);
 	}
 
