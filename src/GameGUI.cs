@@ -1211,18 +1211,18 @@ public class GameGUI : MonoBehaviour
 		}		
 		else
 		{
-			Vector3 s = GetMouseToIceSurface();
+			Vector3 mouseOnIce = GetMouseToIceSurface();
 			// The swipe object is created on the first held frame and destroyed on release, so at
 			// most one exists at a time.
 			if(Input.GetMouseButton(0) && this.swipeEffectObject==null)
 			{
-				this.swipeEffectObject = (GameObject)Instantiate(swipeEffect,s,Quaternion.identity);
+				this.swipeEffectObject = (GameObject)Instantiate(swipeEffect,mouseOnIce,Quaternion.identity);
 			}
 			//Reason for checking for global gamestatus is theres a small window during
 			//shooting which the game status is not JALDEZA_GAMESTATUS_SHOOT
 			if(this.mainGameScript.GameStatus==GameStatus.JALDEZA_GAMESTATUS_SHOOT && Input.GetMouseButton(0))
 			{
-				this.swipeEffectObject.transform.localPosition = new Vector3(s.x,.001f,s.z);
+				this.swipeEffectObject.transform.localPosition = new Vector3(mouseOnIce.x,.001f,mouseOnIce.z);
 			}
 			
 			if(Input.GetMouseButtonUp(0) && this.swipeEffectObject!=null)

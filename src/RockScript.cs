@@ -145,9 +145,9 @@ public class RockScript : MonoBehaviour
 		Vector3 targetPos = textPos - Camera.main.transform.position;
 		Quaternion textRot = Quaternion.LookRotation (targetPos) * Quaternion.Euler (180, 180, 180);
 		
-		GameObject g = (GameObject) Instantiate (popupText, textPos, textRot);			
+		GameObject popup = (GameObject) Instantiate (popupText, textPos, textRot);			
 		
-		g.GetComponent<TextMesh>().text = score.ToString();
+		popup.GetComponent<TextMesh>().text = score.ToString();
 	}
 	
 	

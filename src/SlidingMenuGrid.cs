@@ -163,18 +163,18 @@ public class SlidingMenuGrid : MonoBehaviour
 
     Vector2 GetMousePosition()
     {
-        Vector3 temp = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, Camera.main.transform.localPosition.z));
-        return new Vector2(temp.x, temp.y);
+        Vector3 worldPosition = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, Camera.main.transform.localPosition.z));
+        return new Vector2(worldPosition.x, worldPosition.y);
     }
 
     void CheckButtonPressed()
     {
-        Vector3 temp = Input.mousePosition;
-        temp.z = 10;
+        Vector3 screenPosition = Input.mousePosition;
+        screenPosition.z = 10;
 
 
-        Vector2 tempMousePosition = Camera.main.ScreenToWorldPoint(temp);
-        Collider2D[] hitColliders = Physics2D.OverlapPointAll(tempMousePosition);
+        Vector2 mousePosition = Camera.main.ScreenToWorldPoint(screenPosition);
+        Collider2D[] hitColliders = Physics2D.OverlapPointAll(mousePosition);
 
         if (hitColliders.Length > 0)
         {
@@ -269,12 +269,12 @@ public class SlidingMenuGrid : MonoBehaviour
         // it never overshoots. At 60 fps a step is about 0.83 units.
         if (state == MenuState.MenuState_Focusing)
         {
-            Vector3 temp = GetPositionOfCurrentPage();
+            Vector3 pagePosition = GetPositionOfCurrentPage();
             if (isVertical)
             {
-                if (Mathf.Abs(gameObject.transform.localPosition.x - temp.x) > fAnimSpeed * Time.deltaTime)
+                if (Mathf.Abs(gameObject.transform.localPosition.x - pagePosition.x) > fAnimSpeed * Time.deltaTime)
                 {
-                    if (gameObject.transform.localPosition.x > temp.x)
+                    if (gameObject.transform.localPosition.x > pagePosition.x)
                     {
                         gameObject.transform.localPosition = new Vector3(gameObject.transform.localPosition.x - fAnimSpeed * Time.deltaTime, gameObject.transform.localPosition.y, gameObject.transform.localPosition.z);
                     }
@@ -298,16 +298,16 @@ public class SlidingMenuGrid : MonoBehaviour
                     }
 
 
-                    gameObject.transform.localPosition = temp;
+                    gameObject.transform.localPosition = pagePosition;
                     state = MenuState.MenuState_Waiting;
                     isMoving = false;
                 }
             }
             else
             {
-                if (Mathf.Abs(gameObject.transform.localPosition.y - temp.y) > fAnimSpeed * Time.deltaTime)
+                if (Mathf.Abs(gameObject.transform.localPosition.y - pagePosition.y) > fAnimSpeed * Time.deltaTime)
                 {
-                    if (gameObject.transform.localPosition.y > temp.y)
+                    if (gameObject.transform.localPosition.y > pagePosition.y)
                     {
                         gameObject.transform.localPosition = new Vector3(gameObject.transform.localPosition.x, gameObject.transform.localPosition.y - fAnimSpeed * Time.deltaTime, gameObject.transform.localPosition.z);
                     }
@@ -326,7 +326,7 @@ public class SlidingMenuGrid : MonoBehaviour
                         iLastPage = iCurrentPage;
                     }
                     
-                    gameObject.transform.localPosition = temp;
+                    gameObject.transform.localPosition = pagePosition;
                     state = MenuState.MenuState_Waiting;
                     isMoving = false;
                 }
